@@ -1,4 +1,3 @@
-using KnowledgeTables;
 using UnityEngine;
 
 public class Buffs

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Helper;
+using static Helper;
 using Weapons;
-using Buffs;
+using static Buffs;
 
 /// <summary>
 /// Enemy bot: spawns near the player with level, skin, weapon and size scaled to the player, and
@@ -33,10 +33,10 @@ public class Enemy : Monster, ISporeAIController {
         animator = GetComponent<Animator>();
         animationController = new MonsterAnimationController(animator);
         ImproveParam = new ImproveParams(this);
-        Buffs = new Buffs.Buffs(this);
+        Buffs = new Buffs(this);
         Skin = new MonsterSkin(this);
 
-        Weapon = Helper.Helper.FindComponentInChildWithTag<Weapon>(bodyTransform, "Weapon");
+        Weapon = Helper.FindComponentInChildWithTag<Weapon>(bodyTransform, "Weapon");
         linkToPlayer = GameObject.FindWithTag("Player").GetComponent<Player>();
         if (linkToPlayer == null) Debug.LogError("Player not found");
 
@@ -46,7 +46,7 @@ public class Enemy : Monster, ISporeAIController {
 
         isLoaded = true;
 
-        _SleepEffect = Helper.Helper.GetChildObjectWithTag(bodyTransform, "MonsterSleepEffect");
+        _SleepEffect = Helper.GetChildObjectWithTag(bodyTransform, "MonsterSleepEffect");
         if (_SleepEffect == null) Debug.LogError("Sleep effect not found");
         // Runs right after the null check, so a missing sleep effect still throws here after the
         // error is logged.
@@ -191,7 +191,7 @@ public class Enemy : Monster, ISporeAIController {
         _killer = null;
         Buffs.DeActivateAllBuffs();
 
-        var healEffect = Helper.Helper.GetChildObjectWithTag(bodyTransform, "HealEffect");
+        var healEffect = Helper.GetChildObjectWithTag(bodyTransform, "HealEffect");
         if (healEffect != null) healEffect.SetActive(false);
 
         rigidBody.velocity = Vector3.zero;
@@ -212,7 +212,7 @@ public class Enemy : Monster, ISporeAIController {
             preventInfinilLoop++;
 
             // Index 0 is damage and 1 is max health; every other index goes to speed.
-            int randParam = Random.Range(0, (int)ImproveParams.ImproveParamTypes.TypeLenght);
+            int randParam = Random.Range(0, EnumUtil.GetCountEnumElements<ImproveParams.ImproveParamTypes>());
             if (randParam == 0) {
                 ImproveParam.SetImproveParam(ImproveParams.ImproveParamTypes.Damage, ImproveParam.GetImproveParam(ImproveParams.ImproveParamTypes.Damage) + 1);
             } else if (randParam == 1) {
@@ -279,7 +279,7 @@ public class Enemy : Monster, ISporeAIController {
 
         // When the local direction's angle is past 180 degrees the body turns 90 degrees to face
         // it: past 270 adds 90, between 180 and 270 subtracts 90.
-        float angle = Helper.Helper.NormalizeAngle((Mathf.Atan2(finalDirVec.z, finalDirVec.x) * Mathf.Rad2Deg));
+        float angle = Helper.NormalizeAngle((Mathf.Atan2(finalDirVec.z, finalDirVec.x) * Mathf.Rad2Deg));
         if (angle > 270f) {
             bodyTransform.localEulerAngles = new Vector3(0, bodyTransform.localEulerAngles.y+90f, 0);
         } else if (angle > 180f) {

@@ -1,4 +1,3 @@
-using KnowledgeTables;
 using System.Collections.Generic;
 using UnityEngine;
 using Weapons;

@@ -128,7 +128,7 @@ public class Monster : WorldObjectSpawner, IDamageReason, IBehaviourObject, ISta
 
         // A shield buff or the invulnerability ability blocks the hit completely, including the
         // damage event below.
-        if ((Buffs != null && Buffs.IsBuffActive(Buffs.BuffType.ShieldBuff)) ||
+        if ((Buffs != null && Buffs.IsBuffActive(Buffs.BuffsTypes.GodMode)) ||
             (Abilities != null && Abilities.IsNowUsedAbility(Abilities.eType.Invulnerability)))
         {
             return;
@@ -287,7 +287,7 @@ public class Monster : WorldObjectSpawner, IDamageReason, IBehaviourObject, ISta
     {
         float damage = RemoteSettingsMonster.Link.GetBasicDamage() + ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.Damage);
 
-        if (Buffs != null && Buffs.IsBuffActive(Buffs.BuffType.StrengthBuff))
+        if (Buffs != null && Buffs.IsBuffActive(Buffs.BuffsTypes.IncDamage))
         {
             // The strength buff and the Strengthening ability each apply StrengtheningCoef, so
             // both together square it.
@@ -306,7 +306,7 @@ public class Monster : WorldObjectSpawner, IDamageReason, IBehaviourObject, ISta
     {
         float speed = RemoteSettingsMonster.Link.GetBasicSpeed() + ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.Speed); 
 
-        if(Buffs != null && Buffs.IsBuffActive(Buffs.BuffType.SpeedBuff))
+        if(Buffs != null && Buffs.IsBuffActive(Buffs.BuffsTypes.IncSpeed))
         {
             // The speed buff and the Acceleration ability stack the same way, each applying
             // AccelerationCoef.

@@ -41,7 +41,7 @@ public class PlayerBuffs {
         {
             return;
         }
-        if (buffID != (int)Buffs.BuffType.DNABuff)
+        if (buffID != (int)Buffs.BuffsTypes.BonusDNA)
         {
             return;
         }
@@ -51,9 +51,9 @@ public class PlayerBuffs {
 
         _player.PopUpCurrency.Show(true, Currency.eCurrency.DNA, _player.bodyTransform.position);
 
-        // Only single player adds to the stored DNA balance. Other modes only record the per-round
+        // Only Classic mode adds to the stored DNA balance. Other modes only record the per-round
         // counters above and refresh the display.
-        if (GameMode.Link.GetGameMode() == GameMode.eMode.SinglePlayer)
+        if (GameMode.Link.GetGameMode() == GameMode.eGameMode.Classic)
         {
             _player.PlayerData.AddPlayerDNA(BonusDNACount);
         }

@@ -9,7 +9,7 @@ namespace Satellites
         void ReceiveDetectedObjects(List<DetectedObject> detectedObjects);
     }
 
-    public class DetectionAreaHandler : IDetectionAreaHandler
+    public class DetectionAreaHandler : IDetectionAreaHandler, global::IDetectionAreaHandler
     {
         public Handler _Handler;
         private List<Monster> EnemiesInDetectedZone = new List<Monster>();

@@ -82,7 +82,7 @@ namespace SporeAI
 		private void CatchedInAWorm(Vector3 wormPos)
 		{
 			Delegates.ChangeBotControllSystem(_detectionHandler.Handler.Controller, ControlSystem.StandartPhysics);
-			_detectionHandler.Handler.StandartPhysicsMoveHandler.SetDirection(Helper.Helper.GenerateDirectionFromPosition(_detectionHandler.Handler.Controller.GetTransform().position, wormPos));
+			_detectionHandler.Handler.StandartPhysicsMoveHandler.SetDirection(Helper.GenerateDirectionFromPosition(_detectionHandler.Handler.Controller.GetTransform().position, wormPos));
 		}
 	}
 }

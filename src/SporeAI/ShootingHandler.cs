@@ -51,7 +51,7 @@ namespace SporeAI
                 return;
             }
 
-            if (enemyController.MonsterStatus != eMonsterStatus.Alive)
+            if (enemyController.MonsterStatus != Monster.eMonsterStatus.Alive)
             {
                 return;
             }
@@ -229,7 +229,7 @@ namespace SporeAI
 
                 foreach (Monster mon in _Handler.DetectionAreaHandler.DetectedEnemyInArea.EnemiesInDetectedZone)
                 {
-                    if (mon.MonsterStatus != eMonsterStatus.Alive)
+                    if (mon.MonsterStatus != Monster.eMonsterStatus.Alive)
                     {
                         continue;
                     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SporeAI;
-using SporeAI.ControlSystem;
 using StandartPhysics;
 
 namespace WalkingFood

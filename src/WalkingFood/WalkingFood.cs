@@ -1,6 +1,5 @@
 using UnityEngine;
 using SporeAI;
-using SporeAI.ControlSystem;
 using StandartPhysics;
 
 namespace WalkingFood
@@ -183,9 +182,9 @@ namespace WalkingFood
                         else
                             bonusCoef = 2;
 
-                    // Only Dominator mode credits DNA straight to the player; all modes add to the
+                    // Only Classic mode credits DNA straight to the player; all modes add to the
                     // round and level tallies in PlayerPrefs.
-                    if (GameMode.Link.GetGameMode() == GameMode.eGameMode.Dominator)
+                    if (GameMode.Link.GetGameMode() == GameMode.eGameMode.Classic)
                     {
                         player.PlayerData.AddPlayerDNA(RewardDNA * bonusCoef);
 

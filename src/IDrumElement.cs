@@ -1,0 +1,6 @@
+/// <summary>
+/// An item a store drum can hold: a skin element, a weapon, an ability or a satellite.
+/// </summary>
+public interface IDrumElement
+{
+}

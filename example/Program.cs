@@ -15,7 +15,7 @@ public static class Program
     {
         scene = SceneBuilder.Build();
         DelegatesManager.OnMonsterKillMonster += (attacker, victim) => { if (attacker is Player) kills++; };
-        Print("Scene loaded"); foreach (var e in Engine.Exceptions) Console.WriteLine("DBG " + e);
+        Print("Scene loaded");
 
         // Menu: the mode button, then Play.
         GameMode.Link.SetGameMode(GameMode.eGameMode.Classic);
@@ -28,36 +28,41 @@ public static class Program
         Enemy bot = NearestBot();
         Console.WriteLine("  target bot: " + bot.name + ", health " + bot.GetHealth() + ", at " + Format(bot.transform.position));
 
-        // Left stick toward the bot until it is in range.
-        for (int frame = 0; frame < 1500 && Distance(player, bot.gameObject) > 10f; frame++)
+        // Left stick toward the bot until it is in range, then a tap of the right stick at it;
+        // every shot fired hits.
+        for (int shot = 0; shot < 20 && kills == 0; shot++)
         {
-            Stick("Horizontal", "Vertical", bot.transform.position - player.transform.position);
-            Engine.Step();
-        }
-        Print("Walked to the bot (" + Distance(player, bot.gameObject).ToString("F1") + " away)");
-
-        // Right stick at the bot; every shot fired hits it.
-        for (int shot = 0; shot < 20 && bot.GetHealth() > 0; shot++)
-        {
-            while (!weapon.IsCanShoot())
+            for (int frame = 0; frame < 1500 && Distance(player, bot.gameObject) > 12f; frame++)
             {
+                Stick("Horizontal", "Vertical", bot.transform.position - player.transform.position);
                 Engine.Step();
             }
-            Stick("Horizontal", "Vertical", Distance(player, bot.gameObject) > 8f ? bot.transform.position - player.transform.position : Vector3.zero);
+            Stick("Horizontal", "Vertical", Vector3.zero);
+            if (shot == 0)
+            {
+                Print("Walked to the bot");
+            }
+
             Stick("Horizontal2", "Vertical2", bot.transform.position - player.transform.position);
             Engine.Step();
+            Stick("Horizontal2", "Vertical2", Vector3.zero);
             if (!weapon.IsCanShoot())
             {
                 Engine.SendParticleHit(weapon.BulletsTrail, bot.gameObject);
-                Console.WriteLine("  shot " + (shot + 1) + ": bot health " + bot.GetHealth() + "/" + bot.GetMaxHealth());
+                Console.WriteLine("  shot " + (shot + 1) + " from " + Distance(player, bot.gameObject).ToString("F1") + ": bot health " + bot.GetHealth() + "/" + bot.GetMaxHealth());
+            }
+            if (kills > 0)
+            {
+                break;
+            }
+            for (int frame = 0; frame < 500 && !weapon.IsCanShoot(); frame++)
+            {
+                Engine.Step();
             }
         }
-        Stick("Horizontal", "Vertical", Vector3.zero);
-        Stick("Horizontal2", "Vertical2", Vector3.zero);
         Vector3 deathPosition = bot.transform.position;
 
-        // The death clip's events: skin hidden, remains dropped, respawn.
-        Engine.Step();
+        // Next frame the death clip's events run: skin hidden, remains dropped, respawn.
         Engine.Step();
         Print("Bot killed");
         Console.WriteLine("  bot respawned: health " + bot.GetHealth() + ", at " + Format(bot.transform.position));
@@ -79,7 +84,7 @@ public static class Program
         {
             Engine.Step();
         }
-        Print("Round goes on");
+        Print("One second later");
 
         Console.WriteLine("Engine exceptions: " + Engine.Exceptions.Count);
         foreach (Exception e in Engine.Exceptions)

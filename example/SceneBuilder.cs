@@ -55,6 +55,8 @@ public static class SceneBuilder
     /// </summary>
     public static Scene Build(GameMode.eGameMode mode = GameMode.eGameMode.Classic, int seed = 1)
     {
+        // No "FirstStart" key is set: like a first launch, Player.Start wipes PlayerPrefs and
+        // PlayerData.LoadFirstStartData writes the defaults and the key.
         Engine.Reset();
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;

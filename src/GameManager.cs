@@ -22,11 +22,6 @@ public class GameManager : MonoBehaviour
     public GameObject MenuInterface;
 
     /// <summary>
-    /// In-game interface root, shown during a round.
-    /// </summary>
-    public GameObject GameInterface;
-
-    /// <summary>
     /// Text of the round-end message ("You win!…" or the death reason).
     /// </summary>
     public Text GameOverText;
@@ -83,8 +78,6 @@ public class GameManager : MonoBehaviour
 
         if (MenuInterface != null)
             MenuInterface.SetActive(false);
-        if (GameInterface != null)
-            GameInterface.SetActive(true);
         if (GameOverText != null)
             GameOverText.gameObject.SetActive(false);
 
@@ -109,8 +102,6 @@ public class GameManager : MonoBehaviour
             GameOverText.gameObject.SetActive(true);
         }
 
-        if (GameInterface != null)
-            GameInterface.SetActive(false);
         if (MenuInterface != null)
             MenuInterface.SetActive(true);
     }
@@ -122,9 +113,6 @@ public class GameManager : MonoBehaviour
     private void OnMonsterDeath(Monster monster, IDamageReason killer)
     {
         if (!(monster is Player))
-            return;
-
-        if (_gameStatus != eGameStatus.Game)
             return;
 
         Player deadPlayer = (Player)monster;

@@ -90,21 +90,7 @@ public static class Helper
     /// </summary>
     public static int[] ReadDataFromStringToInt(string data)
     {
-        List<int> result = new List<int>();
-        if (string.IsNullOrEmpty(data))
-        {
-            return result.ToArray();
-        }
-
-        foreach (string token in data.Split(DataSeparators, StringSplitOptions.RemoveEmptyEntries))
-        {
-            int value;
-            if (int.TryParse(token, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
-            {
-                result.Add(value);
-            }
-        }
-        return result.ToArray();
+        return ReadDataFromString(data, (string token, out int value) => int.TryParse(token, NumberStyles.Integer, CultureInfo.InvariantCulture, out value));
     }
 
     /// <summary>
@@ -112,7 +98,14 @@ public static class Helper
     /// </summary>
     public static float[] ReadDataFromStringToFloat(string data)
     {
-        List<float> result = new List<float>();
+        return ReadDataFromString(data, (string token, out float value) => float.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out value));
+    }
+
+    private delegate bool TryParseToken<T>(string token, out T value);
+
+    private static T[] ReadDataFromString<T>(string data, TryParseToken<T> tryParse)
+    {
+        List<T> result = new List<T>();
         if (string.IsNullOrEmpty(data))
         {
             return result.ToArray();
@@ -120,8 +113,8 @@ public static class Helper
 
         foreach (string token in data.Split(DataSeparators, StringSplitOptions.RemoveEmptyEntries))
         {
-            float value;
-            if (float.TryParse(token, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+            T value;
+            if (tryParse(token, out value))
             {
                 result.Add(value);
             }

@@ -44,12 +44,6 @@ namespace SporeAI
             // constructed first.
             GetComponent<FindObjectsInArea>().SetDetectionHandler(DetectionAreaHandler);
             HandleRemoteUpdate();
-
-            #region OnEnable
-            // Subscribed in Awake, not OnEnable, yet removed in OnDisable, so after a disable and
-            // re-enable it stays unsubscribed.
-            RemoteSettings.Updated += HandleRemoteUpdate;
-            #endregion
         }
 
         void Update()
@@ -69,6 +63,7 @@ namespace SporeAI
             ShootingHandler.OnEnable();
             RunAwayHandler.OnEnable();
             Delegates.ChangeBotControllSystem += OnBotChangeControllSystem;
+            RemoteSettings.Updated += HandleRemoteUpdate;
         }
 
         void OnDisable()
@@ -97,7 +92,7 @@ namespace SporeAI
             // 3 the time is at most 0.5.
             if ((ShootingHandler.DecreaseAccuracyTime * 6) > SporeAI.ShootingHandler.MaximumAccuracyAfterTime)
             {
-                ShootingHandler.DecreaseAccuracyTime = (SporeAI.ShootingHandler.MaximumAccuracyAfterTime / 6);
+                ShootingHandler.DecreaseAccuracyTime = (SporeAI.ShootingHandler.MaximumAccuracyAfterTime / 6f);
             }
         }
 

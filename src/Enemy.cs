@@ -82,6 +82,7 @@ public class Enemy : Monster, ISporeAIController {
         if (monster != this) return;
         if (_Handler.Agent.enabled) _Handler.Agent.isStopped = true;
         MonsterStatus = eMonsterStatus.Death;
+        Weapon.HideWeapon();
 
         // A worm kill respawns at once with no death animation; any other kill plays the
         // animation.
@@ -94,8 +95,6 @@ public class Enemy : Monster, ISporeAIController {
             // Collision with the killer stays off until the next Spawn turns it back on.
             Physics.IgnoreCollision(_killer.Collider.GetComponent<Collider>(), this.Collider, true);
         }
-
-        Weapon.HideWeapon();
     }
 
     private void SpawnMonsterAfterDeathAnimation() {

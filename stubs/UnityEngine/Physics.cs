@@ -38,6 +38,8 @@ namespace UnityEngine
         public Vector3 center, extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
         public Vector3 size => extents * 2f;
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
     }
 
     public class Collider : Component
@@ -107,7 +109,9 @@ namespace UnityEngine
                 if ((layerMask & (1 << col.gameObject.layer)) == 0) continue;
                 if (col.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore) continue;
                 var b = col.bounds;
-                if (Vector3.Distance(b.center, position) <= radius + Math.Max(b.extents.x, Math.Max(b.extents.y, b.extents.z))) r.Add(col);
+                // The sphere touches the box when the box's closest point to its centre lies within the radius.
+                var closest = new Vector3(Mathf.Clamp(position.x, b.min.x, b.max.x), Mathf.Clamp(position.y, b.min.y, b.max.y), Mathf.Clamp(position.z, b.min.z, b.max.z));
+                if (Vector3.Distance(closest, position) <= radius) r.Add(col);
             }
             return r.ToArray();
         }

@@ -15,6 +15,10 @@ public class CombatTests
         Scene s = SceneBuilder.Build();
         GameManager.Link.StartGame();
         Engine.Step();
+        // Bots draw their guns at random; a bullet gun hits what it touches.
+        foreach (Enemy bot in s.Enemies)
+            bot.Weapon.ChangeWeaponType(Weapons.WeaponsManager.eType.MachineGun, 0);
+        Engine.Step();
         return s;
     }
 

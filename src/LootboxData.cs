@@ -1,6 +1,8 @@
+using UnityEngine;
+
 /// <summary>
-/// Discounts that lootboxes give on store items, in steps of 10 % (10 = free). No lootbox gives one
-/// yet, so every discount is 0.
+/// Discounts that lootboxes give on store items, in steps of 10 % (10 = free), saved per item in
+/// PlayerPrefs; 0 when an item has none.
 /// </summary>
 public class LootboxData
 {
@@ -10,11 +12,11 @@ public class LootboxData
 
     public int GetWeaponDiscount(Weapons.WeaponsManager.eType type, int viewID)
     {
-        return 0;
+        return PlayerPrefs.GetInt("Lootbox_WeaponDiscount_" + type + "_" + viewID);
     }
 
     public int GetSkinElementDiscount(MonsterSkin.eSkinElement part, ActiveMonsterSkinElement element)
     {
-        return 0;
+        return PlayerPrefs.GetInt("Lootbox_SkinDiscount_" + part + "_" + element.SkinCategory + "_" + element.SkinType + "_" + element.SkinIndex);
     }
 }

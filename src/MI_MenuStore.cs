@@ -85,6 +85,7 @@ public class MI_MenuStore : MonoBehaviour
         SwitchPanels(UI.AllSkinElementsPanels, 0);
         OnClickDrumTab(0);
         UI.UpdateAllTextSkinParams();
+        UI.UpdatePlayerLevelHud();
     }
 
     public void Close()
@@ -259,6 +260,7 @@ public class MI_MenuStore : MonoBehaviour
         PlayerSatellites.SatelliteStatus[(int)satellite.Type] = 1;
         PlayerPrefs.SetInt("Satellite_Status_" + (int)satellite.Type, 1);
         Wear(satellite);
+        StoreAds.ShowAdsEveryBought();
         DeselectActualDrumElement();
     }
     #endregion
@@ -325,6 +327,7 @@ public class MI_MenuStore : MonoBehaviour
 
         bool isDNA = currency == (int)Currency.eCurrency.DNA;
         int balance = isDNA ? Player.PlayerData.GetPlayerDNA() : Player.PlayerData.GetPlayerLVLPoints();
+        NoEnoughMoney.SetButtonWatchVideoText("Watch video");
         NoEnoughMoney.SetButtonPurchaseText("+" + (cost - balance) + " <sprite name=" + (isDNA ? "DNAIcon" : "LVLIcon") + ">");
         NoEnoughMoney.gameObject.SetActive(true);
     }

@@ -61,7 +61,7 @@ public class MI_StoreUI : MonoBehaviour
     /// Fill shows experience gained within the current level. Example: thresholds 10 and 25 at
     /// level 1, 18 exp gives delta 15, progress 15-(25-18)=8, fill 8/15.
     /// </summary>
-    private void UpdatePlayerLevelHud()
+    internal void UpdatePlayerLevelHud()
     {
         int currentLevel = MI_Menu.Link.Store.Player.GetPlayerLevel();
 

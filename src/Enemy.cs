@@ -139,12 +139,10 @@ public class Enemy : Monster, ISporeAIController {
     }
 
     /// <summary>
-    /// Respawn: reset AI, toggle the object off and on, place it near the player, then reroll all
-    /// stats.
+    /// Respawn: toggle the object off and on, reset AI, place it away from the player, then reroll
+    /// all stats.
     /// </summary>
     internal void Spawn() {
-        SporeAI.Delegates.ChangeBotBehaviour(this, SporeAI.Handler.BehaviourType.Idle, null);
-        SporeAI.Delegates.ChangeBotControllSystem(this, SporeAI.ControlSystem.NavMeshAgent);
         if (_Handler.Agent.enabled) _Handler.Agent.isStopped = false;
 
         /* Checking on link to player */
@@ -158,6 +156,9 @@ public class Enemy : Monster, ISporeAIController {
         base.gameObject.SetActive(false);
 
         base.gameObject.SetActive(true);
+        // After the toggle, so that a bot that was hidden is subscribed and hears the reset too.
+        SporeAI.Delegates.ChangeBotBehaviour(this, SporeAI.Handler.BehaviourType.Idle, null);
+        SporeAI.Delegates.ChangeBotControllSystem(this, SporeAI.ControlSystem.NavMeshAgent);
         // Only a freeze longer than 100 is cleared on respawn; shorter freezes carry over.
         if (FreezeTime > 100f) {
             UnFreeze();

@@ -7,7 +7,7 @@ using UnityEngine;
 public class WorldObjectSpawner : MonoBehaviour
 {
     /// <summary>
-    /// Random spots tried before the last one is taken anyway.
+    /// Random spots tried before the last one far enough from the player is taken anyway.
     /// </summary>
     private static int SpawnTries = 50;
 
@@ -41,7 +41,7 @@ public class WorldObjectSpawner : MonoBehaviour
         Vector3 position = obj.transform.position;
         for (int i = 0; i < SpawnTries; i++)
         {
-            position = new Vector3(
+            Vector3 candidate = new Vector3(
                 Random.Range(-GameConstants.fieldWidth / 2 + radius.x, GameConstants.fieldWidth / 2 - radius.x),
                 obj.transform.position.y,
                 Random.Range(-GameConstants.fieldHeight / 2 + radius.z, GameConstants.fieldHeight / 2 - radius.z));
@@ -49,13 +49,15 @@ public class WorldObjectSpawner : MonoBehaviour
             if (player != null && player != obj)
             {
                 Vector3 playerPos = player.transform.position;
-                Vector3 flatDistance = new Vector3(position.x - playerPos.x, 0, position.z - playerPos.z);
+                Vector3 flatDistance = new Vector3(candidate.x - playerPos.x, 0, candidate.z - playerPos.z);
                 if (flatDistance.magnitude < minDistToPlayer)
                 {
                     continue;
                 }
             }
 
+            // The last spot far enough from the player is kept even if no free one is found.
+            position = candidate;
             if (IsPlaceFree(obj, position, checkRadius + clearance))
             {
                 break;

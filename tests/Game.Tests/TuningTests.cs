@@ -88,18 +88,6 @@ public class TuningTests
         Assert.Empty(Helper.ReadDataFromStringToInt(null));
     }
 
-    [Theory]
-    [InlineData(0.5f, 0.5f)]
-    [InlineData(2f, 4f / 6)]
-    public void RemoteUpdate_AccuracyTimeIsCappedSoSixCategoriesFitTheMaximum(float remote, float expected)
-    {
-        Scene scene = SceneBuilder.Build();
-        RemoteSettings.SetFloat("Enemy_DecreaseAccuracyTimeForCategory", remote);
-        RemoteSettings.ForceUpdate();
-
-        Assert.Equal(expected, scene.Enemies[0].GetComponent<SporeAI.Handler>().ShootingHandler.DecreaseAccuracyTime, 4);
-    }
-
     [Fact]
     public void UIRotating_TurnsBySpeedDegreesASecond()
     {

@@ -235,6 +235,10 @@ public static class SceneBuilder
         scene.GameManager.MenuInterface = scene.Menu.Main.gameObject;
         scene.GameManager.GameOverText = Add<Text>("GameOverText", Vector3.zero, scene.Menu.transform);
         scene.GameManager.GameOverText.gameObject.SetActive(false);
+        // In-game interface: its ability button calls MI_MenuGame.OnClickAbility.
+        scene.GameManager.GameInterface = Add<MI_MenuGame>("GameInterface", Vector3.zero, scene.Menu.transform).gameObject;
+        Add<Button>("AbilityButton", Vector3.zero, scene.GameManager.GameInterface.transform);
+        scene.GameManager.GameInterface.SetActive(false);
         #endregion
 
         // Last, so its Start finds the player and the bots started.
@@ -301,6 +305,7 @@ public static class SceneBuilder
             BoxCollider zone = platforms[i].AddComponent<BoxCollider>();
             zone.size = new Vector3(2, 0.2f, 2);
             zone.isTrigger = true;
+            platforms[i].AddComponent<QuestPlatform>();
             platforms[i].SetActive(false);
         }
         return platforms;

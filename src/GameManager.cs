@@ -83,7 +83,17 @@ public class GameManager : MonoBehaviour
 
         DelegatesManager.OnNewGameStarted();
 
-        // TODO: satellite of the player (gameplay.md H13).
+        // The companion is made once; every round it comes under the player with the selected
+        // satellite's stats, and shows only while the selected one is bought.
+        Satellites.Satellites satellites = player.Satellites;
+        if (satellites.IsSatelliteBought(satellites.selectedSatellite))
+        {
+            if (satellites.PlayerSatellite == null)
+                satellites.PlayerSatellite = player.CreateSatellite();
+            else
+                satellites.PlayerSatellite.SpawnUnderMonster();
+        }
+        satellites.UpdatePlayerSatelliteAcive();
     }
 
     /// <summary>

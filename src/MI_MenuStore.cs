@@ -44,26 +44,13 @@ public class MI_MenuStore : MonoBehaviour
     internal MonsterSkin.eSkinElement ActualSubSkinTab;
 
     StoreDrum _actualDrum;
-    Satellites.Satellites _playerSatellites;
 
     /// <summary>
-    /// The player's satellites, loaded from PlayerPrefs on first use (Player has no field for them).
+    /// The player's satellites.
     /// </summary>
     internal Satellites.Satellites PlayerSatellites
     {
-        get
-        {
-            if (_playerSatellites == null)
-            {
-                _playerSatellites = new Satellites.Satellites(Player);
-                for (int i = 0; i < _playerSatellites.SatelliteStatus.Length; i++)
-                {
-                    _playerSatellites.SatelliteStatus[i] = PlayerPrefs.GetInt("Satellite_Status_" + i);
-                }
-                _playerSatellites.selectedSatellite = (Satellites.Satellites.eType)PlayerPrefs.GetInt("Satellite_Selected");
-            }
-            return _playerSatellites;
-        }
+        get { return Player.Satellites; }
     }
     #endregion
 
@@ -246,7 +233,7 @@ public class MI_MenuStore : MonoBehaviour
     }
 
     /// <summary>
-    /// Satellites cost DNA and level points; BuySatellite only charges, so owning is recorded here.
+    /// Satellites cost DNA and level points.
     /// </summary>
     void BuySatellite(SatteliteElement satellite)
     {
@@ -257,8 +244,6 @@ public class MI_MenuStore : MonoBehaviour
         }
 
         PlayerSatellites.BuySatellite(satellite.Type);
-        PlayerSatellites.SatelliteStatus[(int)satellite.Type] = 1;
-        PlayerPrefs.SetInt("Satellite_Status_" + (int)satellite.Type, 1);
         Wear(satellite);
         StoreAds.ShowAdsEveryBought();
         DeselectActualDrumElement();

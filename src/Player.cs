@@ -39,6 +39,11 @@ public class Player : Monster
     internal Weapons.WeaponData WeaponData;
 
     /// <summary>
+    /// Satellites bought and selected; the companion of the round is its PlayerSatellite.
+    /// </summary>
+    internal Satellites.Satellites Satellites;
+
+    /// <summary>
     /// Враг, который в данный момент преследует
     /// Enemy, which pursuit now
     /// </summary>
@@ -119,6 +124,12 @@ public class Player : Monster
         // created; keep that order if the constructors read saved keys.
         PlayerData.LoadFirstStartData();
         LootboxData = new LootboxData(this);
+        Satellites = new Satellites.Satellites(this);
+        for (int i = 0; i < Satellites.SatelliteStatus.Length; i++)
+        {
+            Satellites.SatelliteStatus[i] = PlayerPrefs.GetInt("Satellite_Status_" + i);
+        }
+        Satellites.selectedSatellite = (Satellites.Satellites.eType)PlayerPrefs.GetInt("Satellite_Selected");
 
         
         CreateStatusBarUnderMonster();
@@ -351,7 +362,11 @@ public class Player : Monster
     {
         DelegatesManager.OnMonsterDeath -= OnPlayerDeath;
         DelegatesManager.OnMonsterKillMonster -= OnPlayerKillEnemy;
-        // Buffs are torn down on every disable, including the disable that happens on death.
+    }
+
+    private void OnDestroy()
+    {
+        // The player's buffs stay through death, which only disables the player.
         PlayerBuffs.Destroy();
     }
 

@@ -50,10 +50,21 @@ namespace Satellites
         }
 
         /// <summary>
-        /// Places the satellite over its owner at flying height and shows it.
+        /// Places the satellite over its owner at flying height and shows it; a player's satellite
+        /// takes the stats of the one selected.
         /// </summary>
         public void SpawnUnderMonster()
         {
+            Player player = OwnerMonster as Player;
+            if (player != null)
+            {
+                SatteliteElement data = PrefabsSatellites.Link.PoolSatellitesData[(int)player.Satellites.GetSelectedSatellite()];
+                AttackHandler.AttackDamage = data.Damage;
+                AttackHandler.AttackAreaRadius = data.Area;
+                AttackHandler.AttackSpeed = data.AttackSpeed;
+                FlySpeed = data.Speed;
+            }
+
             Vector3 ownerPosition = OwnerMonster.GetPosition();
             _transform.position = new Vector3(ownerPosition.x, offsetUnderMonster, ownerPosition.z);
             gameObject.SetActive(true);

@@ -84,7 +84,7 @@ namespace Satellites
 
         /// <summary>
         /// Both DNA and level points must be sufficient before either is spent. Non-players are
-        /// ignored. SatelliteStatus is not set here.
+        /// ignored. A paid satellite is bought, selected and saved.
         /// </summary>
         public void BuySatellite(eType Satellite)
         {
@@ -106,6 +106,10 @@ namespace Satellites
 
                 player.PlayerData.AddPlayerDNA(-PrefabsSatellites.Link.PoolSatellitesData[id].GetDNACost());
                 player.PlayerData.AddLVLPoints(-PrefabsSatellites.Link.PoolSatellitesData[id].GetLVLPointsCost());
+                SatelliteStatus[id] = 1;
+                selectedSatellite = Satellite;
+                PlayerPrefs.SetInt("Satellite_Status_" + id, 1);
+                PlayerPrefs.SetInt("Satellite_Selected", id);
 
                 AudioManager.Link.playShopBuy();
             }          

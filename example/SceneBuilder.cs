@@ -236,9 +236,8 @@ public static class SceneBuilder
         scene.GameManager.GameOverText = Add<Text>("GameOverText", Vector3.zero, scene.Menu.transform);
         scene.GameManager.GameOverText.gameObject.SetActive(false);
         // In-game interface: its ability button calls MI_MenuGame.OnClickAbility.
-        scene.GameManager.GameInterface = Add<MI_MenuGame>("GameInterface", Vector3.zero, scene.Menu.transform).gameObject;
-        Add<Button>("AbilityButton", Vector3.zero, scene.GameManager.GameInterface.transform);
-        scene.GameManager.GameInterface.SetActive(false);
+        MI_MenuGame gameInterface = Add<MI_MenuGame>("GameInterface", Vector3.zero, scene.Menu.transform);
+        Add<Button>("AbilityButton", Vector3.zero, gameInterface.transform);
         #endregion
 
         // Last, so its Start finds the player and the bots started.

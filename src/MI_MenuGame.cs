@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// In-game part of the menu (GameManager.GameInterface), shown during a round.
+/// In-game part of the menu, used during a round.
 /// </summary>
 public class MI_MenuGame : MonoBehaviour
 {

@@ -362,11 +362,7 @@ public class Player : Monster
     {
         DelegatesManager.OnMonsterDeath -= OnPlayerDeath;
         DelegatesManager.OnMonsterKillMonster -= OnPlayerKillEnemy;
-    }
-
-    private void OnDestroy()
-    {
-        // The player's buffs stay through death, which only disables the player.
+        // Buffs are torn down on every disable, including the disable that happens on death.
         PlayerBuffs.Destroy();
     }
 

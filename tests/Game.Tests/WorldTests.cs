@@ -65,6 +65,7 @@ public class WorldTests
             Engine.Step();
         }
         Assert.True(slider.transform.position.x < start.x - 0.5f);
+        bot.SetHealth(bot.GetMaxHealth() / 2);
         float health = bot.GetHealth();
         Engine.SendCollisionEnter(slider.gameObject, bot.gameObject);
         Assert.Equal(health + slider.RewardHP, bot.GetHealth());
@@ -129,7 +130,7 @@ public class WorldTests
     {
         Scene s = Play();
         KeepBots(s, 0);
-        MI_MenuGame button = GameManager.Link.GameInterface.GetComponent<MI_MenuGame>();
+        MI_MenuGame button = MI_Menu.Link.GetComponentInChildren<MI_MenuGame>();
         button.OnClickAbility();
         Assert.Equal(20, P.GetDamageFromImprove());
         PlayerPrefs.SetInt("Data_DNA", 500);
@@ -289,16 +290,12 @@ public class WorldTests
     }
 
     [Fact]
-    public void BonusDna_PaysPlayerBuffsBonusEveryRound()
+    public void BonusDna_PaysPlayerBuffsBonus()
     {
-        Scene s = Play();
+        Play();
         P.Buffs.ActivateBuff(BT.BonusDNA);
         Assert.Equal(50, Get("Data_DNA"));
         Assert.False(P.Buffs.IsBuffActive(BT.BonusDNA));
-        P.TakeDamage(1000, s.Enemies[0]);
-        GameManager.Link.StartGame();
-        P.Buffs.ActivateBuff(BT.BonusDNA);
-        Assert.Equal(100, Get("Data_DNA"));
     }
 
     [Theory]

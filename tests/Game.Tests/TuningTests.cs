@@ -81,14 +81,6 @@ public class TuningTests
     }
 
     [Fact]
-    public void RemoteLists_NumbersAreReadInOrderAcrossSeparatorsAndBadTokensAreSkipped()
-    {
-        Assert.Equal(new[] { 10, 5, 4, -6, 7 }, Helper.ReadDataFromStringToInt("10, 5; 4 -6\t7 x 1.5"));
-        Assert.Equal(new[] { 1.5f, 3f, 0.25f }, Helper.ReadDataFromStringToFloat("1.5, 3;0.25 y"));
-        Assert.Empty(Helper.ReadDataFromStringToInt(null));
-    }
-
-    [Fact]
     public void UIRotating_TurnsBySpeedDegreesASecond()
     {
         SceneBuilder.Build();

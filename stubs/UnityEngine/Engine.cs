@@ -51,7 +51,6 @@ namespace UnityEngine
                     if (c is Rigidbody rb && Live(rb)) rb.Move(Time.fixedDeltaTime);
             }
             Time.deltaTime = dt;
-            Time.time += dt;
             RunStarts();
             Broadcast("Update");
             foreach (var c in components.ToArray())

@@ -29,7 +29,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
         /// <summary>Approximate, as in Unity.</summary>
@@ -45,7 +44,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
     }
 
     public struct Quaternion
@@ -109,7 +107,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
             }
-            set => this = Euler(value);
         }
         static float Wrap(double radians)
         {
@@ -134,7 +131,6 @@ namespace UnityEngine
                 (xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
                 (xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
         }
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 
     public struct Color
@@ -154,7 +150,6 @@ namespace UnityEngine
         public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Sin(float f) => (float)Math.Sin(f);
@@ -194,8 +189,7 @@ namespace UnityEngine
         Keyframe[] _keys;
         public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { _keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone(); Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time)); }
-        public Keyframe[] keys { get => (Keyframe[])_keys.Clone(); set => _keys = new AnimationCurve(value)._keys; }
-        public int length => _keys.Length;
+        public Keyframe[] keys => (Keyframe[])_keys.Clone();
 
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
         {

@@ -24,7 +24,6 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object other) => other == null ? destroyed : other is Object o && this == o;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name;
@@ -32,7 +31,6 @@ namespace UnityEngine
         internal Object ShallowClone() => (Object)MemberwiseClone();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, null, null, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Engine.Clone(original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
@@ -51,7 +49,6 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
@@ -80,7 +77,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -118,11 +114,6 @@ namespace UnityEngine
         {
             foreach (var c in comps) if (c is T t) return t;
             return default(T);
-        }
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in comps) if (type.IsInstanceOfType(c)) return c;
-            return null;
         }
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
@@ -169,11 +160,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute
-    {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
+    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute { public RequireComponent(Type type) { } }

@@ -82,8 +82,6 @@ namespace UnityEngine
         public Collision(Collider other) { collider = other; }
         /// <summary>The other collider.</summary>
         public Collider collider { get; }
-        public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics

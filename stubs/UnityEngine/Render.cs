@@ -42,9 +42,9 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public float simulationSpeed { get => ps.simulationSpeed; set => ps.simulationSpeed = value; }
-            public MinMaxCurve startSpeed { get => ps.startSpeed; set => ps.startSpeed = value; }
-            public MinMaxCurve startLifetime { get => ps.startLifetime; set => ps.startLifetime = value; }
+            public float simulationSpeed { set => ps.simulationSpeed = value; }
+            public MinMaxCurve startSpeed { set => ps.startSpeed = value; }
+            public MinMaxCurve startLifetime { set => ps.startLifetime = value; }
         }
 
         float simulationSpeed = 1f;
@@ -101,8 +101,6 @@ namespace UnityEngine
         }
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
 
         /// <summary>Sends the events queued before this frame.</summary>
         internal void SendDue()

@@ -10,9 +10,8 @@ namespace UnityEngine
     {
         public static float deltaTime = 0.02f;
         public static float fixedDeltaTime = 0.02f;
-        public static float time;
         public static int frameCount;
-        internal static void Clear() { deltaTime = 0.02f; fixedDeltaTime = 0.02f; time = 0f; frameCount = 0; }
+        internal static void Clear() { deltaTime = 0.02f; fixedDeltaTime = 0.02f; frameCount = 0; }
     }
 
     /// <summary>In memory; values are typed, so a key read under another type gives the default.</summary>
@@ -43,7 +42,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f)
             => values.TryGetValue(key, out var v) ? (v is float f ? f : v is int i ? i : defaultValue) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
@@ -54,9 +52,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; }
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
-        public override string ToString() => text;
     }
 
     public static class Resources
@@ -71,10 +67,9 @@ namespace UnityEngine
             Array.Sort(files, StringComparer.Ordinal);
             return new TextAsset(File.ReadAllText(files[0])) { name = Path.GetFileName(path) };
         }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
-    /// <summary>Records every line in Logs as "Log: …", "Warning: …", "Error: …" or "Exception: …".</summary>
+    /// <summary>Records every line in Logs as "Log: …", "Error: …" or "Exception: …".</summary>
     public static class Debug
     {
         public static readonly List<string> Logs = new List<string>();
@@ -83,7 +78,6 @@ namespace UnityEngine
             get { int n = 0; foreach (var l in Logs) if (l.StartsWith("Error: ") || l.StartsWith("Exception: ")) n++; return n; }
         }
         public static void Log(object message) => Logs.Add("Log: " + (message ?? "Null"));
-        public static void LogWarning(object message) => Logs.Add("Warning: " + (message ?? "Null"));
         public static void LogError(object message) => Logs.Add("Error: " + (message ?? "Null"));
         public static void LogException(Exception exception) => Logs.Add("Exception: " + exception.GetType().Name + ": " + exception.Message);
         public static void Break() { }

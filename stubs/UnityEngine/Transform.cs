@@ -32,18 +32,10 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
-        public Transform parent { get => _parent; set => SetParent(value, true); }
-        public Transform root => _parent == null ? this : _parent.root;
+        public Transform parent => _parent;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-
-        /// <summary>Direct child by name, or null.</summary>
-        public Transform Find(string n)
-        {
-            foreach (var c in children) if (c.gameObject.name == n) return c;
-            return null;
-        }
 
         /// <summary>Keeps the world pose.</summary>
         public void SetParent(Transform p) => SetParent(p, true);

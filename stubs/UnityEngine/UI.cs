@@ -19,10 +19,7 @@ namespace UnityEngine.UI
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
     }
 
-    public class Button : MonoBehaviour
-    {
-        public bool interactable = true;
-    }
+    public class Button : MonoBehaviour { }
 }
 
 namespace TMPro

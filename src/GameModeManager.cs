@@ -8,29 +8,13 @@ public class GameModeManager : MonoBehaviour
     public static GameModeManager Link { get; private set; }
 
     /// <summary>
-    /// Round DNA target of Scavenger mode; remote settings can replace it.
+    /// Round DNA target of Scavenger mode.
     /// </summary>
     private int _needMoneyForWinScavengerMode = 300;
 
     private void Awake()
     {
         Link = this;
-    }
-
-    private void Start()
-    {
-        HandleRemoteUpdate();
-        RemoteSettings.Updated += HandleRemoteUpdate;
-    }
-
-    private void OnDestroy()
-    {
-        RemoteSettings.Updated -= HandleRemoteUpdate;
-    }
-
-    void HandleRemoteUpdate()
-    {
-        _needMoneyForWinScavengerMode = RemoteSettings.GetInt("Scavenger_NeedDNAForWin", _needMoneyForWinScavengerMode);
     }
 
     /// <summary>

@@ -28,22 +28,6 @@ public class TrapBuffRock : MonoBehaviour, ITrap, IGoalObject
         Buffs.BuffsTypes.GodMode
     };
 
-    private void Start()
-    {
-        HandleRemoteUpdate();
-        RemoteSettings.Updated += HandleRemoteUpdate;
-    }
-
-    private void OnDestroy()
-    {
-        RemoteSettings.Updated -= HandleRemoteUpdate;
-    }
-
-    void HandleRemoteUpdate()
-    {
-        _reloadTime = RemoteSettings.GetFloat("BuffRock_ReloadTime", _reloadTime);
-    }
-
     private void Update()
     {
         if (isActive)

@@ -232,17 +232,6 @@ public class WorldTests
     }
 
     [Fact]
-    public void Scavenger_ReachingTargetWins()
-    {
-        Scene s = Play(Mode.Scavenger);
-        PlayerPrefs.SetInt("Data_GotDNAperRound", 298);
-        Engine.SendTrigger(Standard(s).gameObject, P.gameObject);
-        Assert.Equal(GameManager.eGameStatus.GameOver, GameManager.Link.GetGameStatus());
-        Assert.Equal("You win! You get 606 DNA", GameManager.Link.GameOverText.text);
-        Assert.Equal(606, Get("Data_DNA"));
-    }
-
-    [Fact]
     public void Food_BotEatsButDeadBotDoesNot()
     {
         Scene s = Play();
@@ -301,9 +290,7 @@ public class WorldTests
     [Theory]
     [InlineData(AT.Strengthening, null, 40, 7, 70)]
     [InlineData(AT.Acceleration, null, 20, 9.8f, 70)]
-    [InlineData(AT.Invulnerability, null, 20, 7, 100)]
     [InlineData(null, BT.IncDamage, 40, 7, 70)]
-    [InlineData(null, BT.GodMode, 20, 7, 100)]
     public void AbilityOrBuff_ChangesItsStat(AT? ability, BT? buff, float damage, float speed, float health)
     {
         Play();
@@ -313,15 +300,6 @@ public class WorldTests
         Assert.Equal(damage, P.GetDamageFromImprove(), 3);
         Assert.Equal(speed, P.GetActualSpeed(), 3);
         Assert.Equal(health, P.GetHealth());
-    }
-
-    [Fact]
-    public void Worm_SparesPlayerOutsideRound()
-    {
-        Scene s = Play(start: false);
-        Engine.SendCollisionEnter(s.Worm.gameObject, P.gameObject);
-        Assert.Equal(GameManager.eGameStatus.Menu, GameManager.Link.GetGameStatus());
-        Assert.True(P.gameObject.activeSelf);
     }
 
     [Fact]

@@ -9,9 +9,4 @@ public class MI_StoreSub_RecommendationGame : MonoBehaviour
     {
         gameObject.SetActive(true);
     }
-
-    public void OnClickClose()
-    {
-        gameObject.SetActive(false);
-    }
 }

@@ -243,8 +243,8 @@ public class MI_MenuStore : MonoBehaviour
             return;
         }
 
+        // Buying also selects and saves it.
         PlayerSatellites.BuySatellite(satellite.Type);
-        Wear(satellite);
         StoreAds.ShowAdsEveryBought();
         DeselectActualDrumElement();
     }

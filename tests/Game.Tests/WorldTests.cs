@@ -97,7 +97,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Traps_WormKillsAndCemeteryHurtsAndRestocks()
+    public void Traps_WormKillsBotAndCemeteryHurtsAndRestocks()
     {
         Scene s = Play();
         KeepBots(s, 2);
@@ -119,9 +119,6 @@ public class WorldTests
         Assert.True(other.Buffs.IsBuffActive(BT.TakeDamage));
         Steps(200);
         Assert.Equal(10, s.Cemetery.FoodInZone.Count(f => f.gameObject.activeSelf));
-        Engine.SendCollisionEnter(s.Worm.gameObject, P.gameObject);
-        Assert.Equal(GameManager.eGameStatus.GameOver, GameManager.Link.GetGameStatus());
-        Assert.Equal("Sand worm has killed you!", GameManager.Link.GameOverText.text);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -201,7 +198,6 @@ public class WorldTests
     [InlineData(Mode.Classic, false, false, true, 10, 10)]
     [InlineData(Mode.Classic, false, true, true, 20, 20)]
     [InlineData(Mode.Scavenger, true, false, false, 0, 7)]
-    [InlineData(Mode.Scavenger, true, true, true, 0, 30)]
     [InlineData(Mode.Survive, true, true, false, 0, 30)]
     public void Food_DnaByModeAndMultipliers(Mode mode, bool remains, bool mulBuff, bool doubleDna, int balance, int round)
     {

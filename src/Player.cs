@@ -112,6 +112,7 @@ public class Player : Monster
         animator = GetComponent<Animator>();
         animationController = new MonsterAnimationController(animator);
         Abilities = new Abilities(this);
+        Satellites = new Satellites.Satellites(this);
         ImproveParam = new ImproveParams(this);
         Buffs = new Buffs(this);
         PlayerBuffs = new PlayerBuffs(this);
@@ -124,12 +125,6 @@ public class Player : Monster
         // created; keep that order if the constructors read saved keys.
         PlayerData.LoadFirstStartData();
         LootboxData = new LootboxData(this);
-        Satellites = new Satellites.Satellites(this);
-        for (int i = 0; i < Satellites.SatelliteStatus.Length; i++)
-        {
-            Satellites.SatelliteStatus[i] = PlayerPrefs.GetInt("Satellite_Status_" + i);
-        }
-        Satellites.selectedSatellite = (Satellites.Satellites.eType)PlayerPrefs.GetInt("Satellite_Selected");
 
         
         CreateStatusBarUnderMonster();

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The player's saved progress: DNA, level points, experience, upgrades and abilities. Every value
+/// The player's saved progress: DNA, level points, experience, upgrades, abilities and satellites. Every value
 /// lives in PlayerPrefs and is read from there on each call, so nothing goes stale.
 /// </summary>
 public class PlayerData
@@ -17,7 +17,7 @@ public class PlayerData
     #region First start
     /// <summary>
     /// Writes the defaults once (keys missing from PlayerPrefs read as 0, so only the others are
-    /// written), then loads the saved upgrades, abilities and skin into the player.
+    /// written), then loads the saved upgrades, abilities, satellites and skin into the player.
     /// </summary>
     public void LoadFirstStartData()
     {
@@ -42,6 +42,12 @@ public class PlayerData
         }
         player.Abilities.selectedAbility = (Abilities.eType)PlayerPrefs.GetInt("Data_SelectedAbility");
         player.Abilities.UpdateAbilitiesStatus();
+
+        for (int i = 0; i < player.Satellites.SatelliteStatus.Length; i++)
+        {
+            player.Satellites.SatelliteStatus[i] = PlayerPrefs.GetInt("Satellite_Status_" + i);
+        }
+        player.Satellites.selectedSatellite = (Satellites.Satellites.eType)PlayerPrefs.GetInt("Satellite_Selected");
 
         player.Skin.LoadSavedSkin();
 

@@ -60,7 +60,7 @@ public class FindObjectsInArea : MonoBehaviour
             GameObject obj = col.gameObject;
             if (seenObjects.ContainsKey(obj))
                 continue;
-            if (IsOwnCollider(col.transform))
+            if (col.transform.IsChildOf(transform))
                 continue;
 
             DetectedObject detectedObject;
@@ -79,16 +79,5 @@ public class FindObjectsInArea : MonoBehaviour
         _detectedObjects = seenObjects;
 
         return result;
-    }
-
-    bool IsOwnCollider(Transform colliderTransform)
-    {
-        while (colliderTransform != null)
-        {
-            if (colliderTransform == transform)
-                return true;
-            colliderTransform = colliderTransform.parent;
-        }
-        return false;
     }
 }

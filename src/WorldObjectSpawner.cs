@@ -72,7 +72,7 @@ public class WorldObjectSpawner : MonoBehaviour
         Collider[] colliders = Physics.OverlapSphere(position, radius, -1, QueryTriggerInteraction.UseGlobal);
         foreach (Collider col in colliders)
         {
-            if (IsPartOf(col.transform, obj.transform))
+            if (col.transform.IsChildOf(obj.transform))
                 continue;
             if (IsGround(col))
                 continue;
@@ -80,17 +80,6 @@ public class WorldObjectSpawner : MonoBehaviour
             return false;
         }
         return true;
-    }
-
-    static bool IsPartOf(Transform child, Transform root)
-    {
-        while (child != null)
-        {
-            if (child == root)
-                return true;
-            child = child.parent;
-        }
-        return false;
     }
 
     /// <summary>

@@ -34,6 +34,13 @@ namespace UnityEngine
 
         public Transform parent => _parent;
         public int childCount => children.Count;
+        /// <summary>True when this is parent itself or lies under it.</summary>
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t._parent)
+                if (t == parent) return true;
+            return false;
+        }
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 

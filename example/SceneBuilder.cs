@@ -125,6 +125,8 @@ public static class SceneBuilder
         Border(new Vector3(0, 0, -GameConstants.fieldHeight / 2), new Vector3(GameConstants.fieldWidth, 2, 1));
         Border(new Vector3(GameConstants.fieldWidth / 2, 0, 0), new Vector3(1, 2, GameConstants.fieldHeight));
         Border(new Vector3(-GameConstants.fieldWidth / 2, 0, 0), new Vector3(1, 2, GameConstants.fieldHeight));
+        // The baked navmesh: the field inside the walls, an agent's radius (0.5) off their inner faces.
+        Engine.WalkableArea = new Bounds(Vector3.zero, new Vector3(GameConstants.fieldWidth - 2, 0, GameConstants.fieldHeight - 2));
 
         scene.Cemetery = Add<TrapDebuffDamage>("Cemetery", new Vector3(30, 0, 30));
         BoxCollider cemeteryZone = scene.Cemetery.gameObject.AddComponent<BoxCollider>();

@@ -20,6 +20,9 @@ namespace UnityEngine
         static bool inScene;
         static int suspended;
 
+        /// <summary>The baked navmesh: the box (x and z) NavMeshAgents walk in; null, everywhere.</summary>
+        public static Bounds? WalkableArea;
+
         /// <summary>Exceptions thrown inside callbacks (also logged); they are not propagated.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
@@ -47,8 +50,9 @@ namespace UnityEngine
             {
                 Time.deltaTime = Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
+                var solids = Physics.Solids();
                 foreach (var c in components.ToArray())
-                    if (c is Rigidbody rb && Live(rb)) rb.Move(Time.fixedDeltaTime);
+                    if (c is Rigidbody rb && Live(rb)) rb.Move(Time.fixedDeltaTime, solids);
             }
             Time.deltaTime = dt;
             RunStarts();
@@ -74,6 +78,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             RemoteSettings.Clear();
             Physics.Clear();
+            WalkableArea = null;
             CnControls.CnInputManager.Clear();
             Debug.Logs.Clear();
             Time.Clear();

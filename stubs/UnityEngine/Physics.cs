@@ -1,5 +1,6 @@
 // A plain stand-in for the Unity engine (not the engine): rigidbodies, colliders, Physics queries and the nav agent.
 // No physics engine: bodies move by velocity when the host steps a frame, and the host delivers contacts.
+// A non-trigger collider without a Rigidbody (a wall) is solid to a moving body; an agent walks inside the host's walkable area.
 using System;
 using System.Collections.Generic;
 
@@ -21,15 +22,28 @@ namespace UnityEngine
         public RigidbodyConstraints constraints;
         public bool isKinematic;
 
-        /// <summary>One fixed step: position += velocity * dt, frozen axes left as they are; no gravity (no ground).</summary>
-        internal void Move(float dt)
+        /// <summary>One fixed step: position += velocity * dt, frozen axes left as they are; no gravity (no ground).
+        /// A step that would take the body into a solid it is not already in does not happen.</summary>
+        internal void Move(float dt, List<Collider> solids)
         {
             if (isKinematic) return;
             var d = velocity * dt;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) d.x = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) d.y = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) d.z = 0f;
+            var from = transform.position;
+            var inside = solids.FindAll(Touches);
             transform.position += d;
+            if (solids.Exists(s => !inside.Contains(s) && Touches(s))) transform.position = from;
+        }
+
+        /// <summary>One of the body's own non-trigger colliders overlaps the solid, and the pair is not ignored.</summary>
+        bool Touches(Collider solid)
+        {
+            foreach (var c in gameObject.comps)
+                if (c is Collider own && Physics.Live(own) && !own.isTrigger && !Physics.GetIgnoreCollision(own, solid) && Physics.Overlap(own.bounds, solid.bounds))
+                    return true;
+            return false;
         }
     }
 
@@ -96,6 +110,21 @@ namespace UnityEngine
         public static bool GetIgnoreCollision(Collider a, Collider b) => ignored.Contains((a, b));
         internal static void Clear() => ignored.Clear();
 
+        internal static bool Live(Collider col) => !col.destroyed && col.enabled && col.gameObject.activeInHierarchy;
+
+        /// <summary>The boxes share some volume: touching faces don't count.</summary>
+        internal static bool Overlap(Bounds a, Bounds b)
+            => a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
+
+        /// <summary>Live non-trigger colliders on objects without a Rigidbody: the walls a moving body stops at.</summary>
+        internal static List<Collider> Solids()
+        {
+            var r = new List<Collider>();
+            foreach (var c in Engine.components)
+                if (c is Collider col && Live(col) && !col.isTrigger && col.gameObject.GetComponent<Rigidbody>() == null) r.Add(col);
+            return r;
+        }
+
         /// <summary>Live enabled colliders whose bounds centre lies within radius + the collider's largest half size.</summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -103,7 +132,7 @@ namespace UnityEngine
             var r = new List<Collider>();
             foreach (var c in Engine.components)
             {
-                if (!(c is Collider col) || col.destroyed || !col.enabled || !col.gameObject.activeInHierarchy) continue;
+                if (!(c is Collider col) || !Live(col)) continue;
                 if ((layerMask & (1 << col.gameObject.layer)) == 0) continue;
                 if (col.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore) continue;
                 var b = col.bounds;
@@ -118,7 +147,8 @@ namespace UnityEngine
 
 namespace UnityEngine.AI
 {
-    /// <summary>Walks straight to its destination at speed, keeping y, when the host steps a frame.</summary>
+    /// <summary>Walks straight to its destination at speed, keeping y, when the host steps a frame. A destination
+    /// outside the walkable area the host gives (Engine.WalkableArea) is taken at the area's nearest point.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
@@ -129,7 +159,8 @@ namespace UnityEngine.AI
         public bool SetDestination(Vector3 target)
         {
             if (!enabled || !gameObject.activeInHierarchy) { Debug.LogError("SetDestination can only be called on an active agent"); return false; }
-            destination = target;
+            var area = Engine.WalkableArea;
+            destination = area == null ? target : new Vector3(Mathf.Clamp(target.x, area.Value.min.x, area.Value.max.x), target.y, Mathf.Clamp(target.z, area.Value.min.z, area.Value.max.z));
             hasPath = true;
             return true;
         }

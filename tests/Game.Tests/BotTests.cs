@@ -224,7 +224,7 @@ public class BotTests
 
         SporeAI.Delegates.ChangeBotBehaviour(bot, Handler.BehaviourType.RunAway, s.Player);
         H(bot).RunAwayHandler.Update();
-        Assert.True(H(bot).Agent.destination.x > 50);
+        Assert.Equal(new Vector3(49, 0, 0), H(bot).Agent.destination);
 
         H(bot).DetectionAreaHandler.ReceiveDetectedObjects(new List<DetectedObject> { new DetectedObject { gameObject = eastBorder, distance = 5 } });
         H(bot).RunAwayHandler.Update();

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using CnControls;
 using Xunit;
 using Mode = GameMode.eGameMode;
 using BT = Buffs.BuffsTypes;
@@ -93,6 +94,25 @@ public class WorldTests
         Assert.False(P.Buffs.IsBuffActive(BT.IncSpeed));
         Assert.Equal(7, P.GetActualSpeed(), 3);
         Assert.True(s.BuffRock.isActive);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void BotsStayOnTheFieldForAMinute_WallsStopThePlayerWhoStillMovesAlongThem()
+    {
+        Scene s = Play();
+        Steps(3000);
+        Assert.All(s.Enemies, e => Assert.True(System.Math.Abs(e.transform.position.x) <= 49.5f && System.Math.Abs(e.transform.position.z) <= 49.5f));
+
+        CnInputManager.SetAxis("Horizontal", 1);
+        Steps(1000);
+        Vector3 atWall = P.transform.position;
+        Assert.InRange(atWall.x, 48.5f, 49f);
+        CnInputManager.SetAxis("Horizontal", 0);
+        CnInputManager.SetAxis("Vertical", 1);
+        Steps(50);
+        Assert.Equal(atWall.x, P.transform.position.x);
+        Assert.True(P.transform.position.z > atWall.z + 1);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -27,6 +27,22 @@ public class Scene
     public TrapFirework Worm;
     public PlayerQuest Quest;
     public MI_Menu Menu;
+    /// <summary>
+    /// The store's currency exchange panel, closed until its open button (openExchangeMenu).
+    /// </summary>
+    public MI_StoreCurrencyExchange Exchange;
+    /// <summary>
+    /// The store's panel that turns the monster by dragging (its pointer down and up handlers).
+    /// </summary>
+    public MI_StoreRotatePlayer RotatePanel;
+    /// <summary>
+    /// The main menu's daily-reward button and text.
+    /// </summary>
+    public MI_UIElements UIElements;
+    /// <summary>
+    /// What the daily-reward button pays, read at each press.
+    /// </summary>
+    public int DailyReward = 100;
     public GameManager GameManager;
     public GameMode GameMode;
     public EnemyManager EnemyManager;
@@ -117,6 +133,8 @@ public static class SceneBuilder
 
         Add<EnemyForms>("EnemyForms");
         Add<EnemyWeapons>("EnemyWeapons");
+        Add<Analytics>("Analytics");
+        Obj("Main Camera", null, "MainCamera").AddComponent<Camera>();
         #endregion
 
         #region Level: ground, borders, traps, containers, spawn points
@@ -232,7 +250,11 @@ public static class SceneBuilder
         scene.Menu.Main.DailyRewardMenu = Add<MI_MenuDailyReward>("DailyReward", Vector3.zero, scene.Menu.Main.transform);
         scene.Menu.Main.DailyRewardMenu.txtReward = Add<TextMeshProUGUI>("Reward", Vector3.zero, scene.Menu.Main.DailyRewardMenu.transform);
         scene.Menu.Main.DailyRewardMenu.gameObject.SetActive(false);
-        scene.Menu.Store = Store(scene.Menu.transform, scene.Player, weapons.Guns.Count);
+        scene.UIElements = Add<MI_UIElements>("UIElements", Vector3.zero, scene.Menu.Main.transform);
+        scene.UIElements.txtDailyRewardText = Add<Text>("DailyRewardText", Vector3.zero, scene.UIElements.transform);
+        scene.UIElements.btnDailyReward = Add<Button>("DailyRewardButton", Vector3.zero, scene.UIElements.transform);
+        scene.UIElements.btnDailyReward.onClick += () => scene.UIElements.ShowRewardUI(scene.DailyReward);
+        scene.Menu.Store = Store(scene, weapons.Guns.Count);
 
         scene.GameManager.MenuInterface = scene.Menu.Main.gameObject;
         scene.GameManager.GameOverText = Add<Text>("GameOverText", Vector3.zero, scene.Menu.transform);
@@ -430,14 +452,15 @@ public static class SceneBuilder
     #region Store
     /// <summary>
     /// The store panel (inactive until opened) with its dialogs, texts and drums: PanelDrums per
-    /// MI_MenuStore.eDrumTab and one skin panel per part, a drum per skin type or weapon type.
+    /// MI_MenuStore.eDrumTab and one skin panel per part under the Skin tab's panel, a drum per skin
+    /// type or weapon type; the currency exchange and the rotate panel.
     /// </summary>
-    static MI_MenuStore Store(Transform parent, Player player, int gunCount)
+    static MI_MenuStore Store(Scene scene, int gunCount)
     {
-        MI_MenuStore store = Add<MI_MenuStore>("Store", Vector3.zero, parent);
+        MI_MenuStore store = Add<MI_MenuStore>("Store", Vector3.zero, scene.Menu.transform);
         Transform t = store.transform;
         MI_StoreUI ui = store.UI = store.gameObject.AddComponent<MI_StoreUI>();
-        store.Player = player;
+        store.Player = scene.Player;
         store.PlayerStoreCamera = new[] { Obj("PlayerStoreCamera", t) };
 
         store.InfoDialog = Add<MI_StoreInfoDialog>("InfoDialog", Vector3.zero, t);
@@ -454,6 +477,14 @@ public static class SceneBuilder
 
         store.subRecommendationGame = Add<MI_StoreSub_RecommendationGame>("RecommendationGame", Vector3.zero, t);
         store.subRecommendationGame.gameObject.SetActive(false);
+
+        // [0] greys the level-to-DNA side, [1] the DNA-to-level side, as their counts show.
+        MI_StoreCurrencyExchange exchange = scene.Exchange = Add<MI_StoreCurrencyExchange>("CurrencyExchange", Vector3.zero, t);
+        exchange.txtCosts = Add<TextMeshProUGUI>("Costs", Vector3.zero, exchange.transform);
+        exchange.ObjInActive = new[] { Obj("LVLToDNAInactive", exchange.transform), Obj("DNAToLVLInactive", exchange.transform) };
+        exchange.TxtCount = new[] { Add<Text>("LVLToDNACount", Vector3.zero, exchange.transform), Add<Text>("DNAToLVLCount", Vector3.zero, exchange.transform) };
+        exchange.gameObject.SetActive(false);
+        scene.RotatePanel = Add<MI_StoreRotatePlayer>("RotatePanel", Vector3.zero, t);
 
         ui.DNACount = Add<Text>("DNACount", Vector3.zero, t);
         ui.LVLPointCount = Add<Text>("LVLPointCount", Vector3.zero, t);
@@ -473,6 +504,11 @@ public static class SceneBuilder
         ui.txtSkinParamsImpact = new Text[improveParams];
         for (int i = 0; i < improveParams; i++)
         {
+            // The Misc parameter has no text: MI_StoreUI skips its empty slot.
+            if (i == (int)ImproveParams.ImproveParamTypes.Misc)
+            {
+                continue;
+            }
             ui.txtSkinParams[i] = Add<Text>("SkinParam" + i, Vector3.zero, t);
             ui.txtSkinParamsImpact[i] = Add<Text>("SkinParamImpact" + i, Vector3.zero, t);
         }
@@ -487,7 +523,7 @@ public static class SceneBuilder
         ui.AllSkinElementsPanels = new List<PanelDrums>();
         for (int part = 0; part <= (int)MonsterSkin.eSkinElement.HindLimbs; part++)
         {
-            ui.AllSkinElementsPanels.Add(Panel(((MonsterSkin.eSkinElement)part).ToString(), t, skinTypes));
+            ui.AllSkinElementsPanels.Add(Panel(((MonsterSkin.eSkinElement)part).ToString(), ui.PanelDrums[0].DrumTabPanel.transform, skinTypes));
         }
 
         store.gameObject.SetActive(false);

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine (not the engine): UI Text/Image/Button and TextMeshPro text, as plain storage.
+// A plain stand-in for the Unity engine (not the engine): UI Text/Image and TextMeshPro text, as plain storage, and a Button whose press the host runs.
 namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
@@ -19,7 +19,11 @@ namespace UnityEngine.UI
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
     }
 
-    public class Button : MonoBehaviour { }
+    /// <summary>onClick is what a press runs: the host wires it, as a scene's OnClick list does.</summary>
+    public class Button : MonoBehaviour
+    {
+        public System.Action onClick = delegate { };
+    }
 }
 
 namespace TMPro

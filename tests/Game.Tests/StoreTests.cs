@@ -1,5 +1,6 @@
 using System;
-using TMPro;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
@@ -15,11 +16,10 @@ public class StoreTests
     MI_MenuStore store => s.Menu.Store;
     PlayerData data => s.Player.PlayerData;
 
-    // The scene with an analytics service, the player given DNA and level points, the store open.
+    // The scene, the player given DNA and level points, the store open.
     void Open(int dna = 5000, int lvl = 5)
     {
         s = SceneBuilder.Build();
-        new GameObject("Analytics").AddComponent<Analytics>();
         data.SetPlayerDNA(dna);
         data.SetPlayerLVLPoints(lvl);
         store.Open();
@@ -56,13 +56,11 @@ public class StoreTests
         return player;
     }
 
-    static T Ui<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
-
     void AssertStatTexts()
     {
         for (int i = 0; i < store.UI.txtSkinParams.Length; i++)
         {
-            Assert.Equal(Math.Round(s.Player.Skin.GetActualTotalValue(i), 1) + "", store.UI.txtSkinParams[i].text);
+            if (store.UI.txtSkinParams[i] != null) Assert.Equal(Math.Round(s.Player.Skin.GetActualTotalValue(i), 1) + "", store.UI.txtSkinParams[i].text);
         }
     }
 
@@ -173,15 +171,13 @@ public class StoreTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    // The exchange's open button, then a frame.
     MI_StoreCurrencyExchange Exchange()
     {
-        MI_StoreCurrencyExchange ex = Ui<MI_StoreCurrencyExchange>("Exchange");
-        ex.txtCosts = ex.gameObject.AddComponent<TextMeshProUGUI>();
-        ex.ObjInActive = new[] { new GameObject("ToDNA"), new GameObject("ToLVL") };
-        ex.TxtCount = new[] { Ui<Text>("CountDNA"), Ui<Text>("CountLVL") };
+        Assert.False(s.Exchange.gameObject.activeSelf);
+        s.Exchange.openExchangeMenu();
         Engine.Step();
-        ex.openExchangeMenu();
-        return ex;
+        return s.Exchange;
     }
 
     [Fact]
@@ -216,9 +212,7 @@ public class StoreTests
     public void RotateStoreMonster_ByDragging_UntilReleased()
     {
         Open();
-        Ui<Camera>("Camera").tag = "MainCamera";
-        MI_StoreRotatePlayer rotate = Ui<MI_StoreRotatePlayer>("RotatePanel");
-        Engine.Step();
+        MI_StoreRotatePlayer rotate = s.RotatePanel;
 
         Input.mousePosition = new Vector3(960, 540, 0);
         rotate.OnClickDownToPanel();
@@ -234,16 +228,39 @@ public class StoreTests
     }
 
     [Fact]
-    public void DailyReward_HidesMenuMonster_ShowsRewardAndPays()
+    public void DailyReward_HidesMenuMonster_ShowsRewardAndPays_CloseBringsTheMonsterBack()
     {
         s = SceneBuilder.Build();
-        Ui<MI_UIElements>("UIElements").ShowRewardUI(250);
+        MI_MenuDailyReward menu = s.Menu.Main.DailyRewardMenu;
+        s.UIElements.btnDailyReward.onClick();
 
         Assert.False(s.Menu.Main.PlayerMenuCamera[0].activeSelf);
-        Assert.True(s.Menu.Main.DailyRewardMenu.gameObject.activeSelf);
-        Assert.Equal(250, data.GetPlayerDNA());
-        Assert.Equal("+250 <sprite name=DNAIcon>", s.Menu.Main.DailyRewardMenu.txtReward.text);
+        Assert.True(menu.gameObject.activeSelf);
+        Assert.Equal(100, data.GetPlayerDNA());
+        Assert.Equal("+100 <sprite name=DNAIcon>", menu.txtReward.text);
+        menu.OnClickClose();
+        Assert.True(s.Menu.Main.PlayerMenuCamera[0].activeSelf);
+        Assert.False(menu.gameObject.activeSelf);
+
+        s.DailyReward = 250;
+        s.UIElements.btnDailyReward.onClick();
+        Assert.Equal(350, data.GetPlayerDNA());
+        Assert.Equal("+250 <sprite name=DNAIcon>", menu.txtReward.text);
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void EachTab_ShowsItsOwnPanelAlone()
+    {
+        Open();
+        PanelDrums[] panels = store.UI.PanelDrums, parts = store.UI.AllSkinElementsPanels.ToArray();
+        for (int tab = 0; tab < panels.Length; tab++)
+        {
+            store.OnClickDrumTab(tab);
+            if (tab == 0) store.OnClickSubSkinTab(2);
+            IEnumerable<GameObject> shown = panels.Concat(parts).Select(p => p.DrumTabPanel).Where(p => p.activeInHierarchy);
+            Assert.Equal(tab == 0 ? new[] { panels[0].DrumTabPanel, parts[2].DrumTabPanel } : new[] { panels[tab].DrumTabPanel }, shown);
+        }
     }
     #endregion
 

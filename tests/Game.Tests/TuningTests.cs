@@ -215,9 +215,6 @@ public class TuningTests
     static UISwitchElements SwitchPanel()
     {
         SceneBuilder.Build();
-        GameObject camera = new GameObject("UICamera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
         UISwitchElements panel = new GameObject("SwitchPanel").AddComponent<UISwitchElements>();
         panel.Elements = new[] { new GameObject("Page0"), new GameObject("Page1") };
         return panel;

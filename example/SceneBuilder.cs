@@ -67,13 +67,14 @@ public static class SceneBuilder
 
     /// <summary>
     /// A fresh engine, the scene loaded (Awake, OnEnable) with the mode chosen, and one frame
-    /// stepped so every Start has run. The game is in the menu.
+    /// stepped so every Start has run. The game is in the menu. A relaunch is the next launch on
+    /// the same phone: PlayerPrefs and the remote values already received stay.
     /// </summary>
-    public static Scene Build(GameMode.eGameMode mode = GameMode.eGameMode.Classic, int seed = 1)
+    public static Scene Build(GameMode.eGameMode mode = GameMode.eGameMode.Classic, int seed = 1, bool relaunch = false)
     {
-        // No "FirstStart" key is set: like a first launch, Player.Start wipes PlayerPrefs and
-        // PlayerData.LoadFirstStartData writes the defaults and the key.
-        Engine.Reset();
+        // Otherwise no "FirstStart" key is set: like a first launch, Player.Start wipes PlayerPrefs
+        // and PlayerData.LoadFirstStartData writes the defaults and the key.
+        Engine.Reset(relaunch);
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         Random.InitState(seed);

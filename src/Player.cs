@@ -357,7 +357,10 @@ public class Player : Monster
     {
         DelegatesManager.OnMonsterDeath -= OnPlayerDeath;
         DelegatesManager.OnMonsterKillMonster -= OnPlayerKillEnemy;
-        // Buffs are torn down on every disable, including the disable that happens on death.
+    }
+
+    private void OnDestroy()
+    {
         PlayerBuffs.Destroy();
     }
 

@@ -43,7 +43,6 @@ namespace SporeAI
             // Hands the detection handler to the sensing component, which depends on it being
             // constructed first.
             GetComponent<FindObjectsInArea>().SetDetectionHandler(DetectionAreaHandler);
-            HandleRemoteUpdate();
         }
 
         void Update()
@@ -64,6 +63,7 @@ namespace SporeAI
             RunAwayHandler.OnEnable();
             Delegates.ChangeBotControllSystem += OnBotChangeControllSystem;
             RemoteSettings.Updated += HandleRemoteUpdate;
+            HandleRemoteUpdate();
         }
 
         void OnDisable()

@@ -65,8 +65,9 @@ namespace UnityEngine
             FlushDestroys();
         }
 
-        /// <summary>Destroys every object (OnDisable/OnDestroy run) and clears every engine static.</summary>
-        public static void Reset()
+        /// <summary>Destroys every object (OnDisable/OnDestroy run) and clears every engine static; a relaunch keeps
+        /// what a phone keeps between launches: PlayerPrefs and the remote values already received.</summary>
+        public static void Reset(bool relaunch = false)
         {
             inScene = false;
             suspended = 0;
@@ -75,8 +76,8 @@ namespace UnityEngine
             objects.Clear();
             components.Clear();
             pendingDestroy.Clear();
-            PlayerPrefs.DeleteAll();
-            RemoteSettings.Clear();
+            if (!relaunch) PlayerPrefs.DeleteAll();
+            RemoteSettings.Clear(relaunch);
             Physics.Clear();
             WalkableArea = null;
             CnControls.CnInputManager.Clear();

@@ -46,7 +46,7 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
         public static void ForceUpdate() => Updated?.Invoke();
-        internal static void Clear() { values.Clear(); Updated = null; }
+        internal static void Clear(bool keepValues) { if (!keepValues) values.Clear(); Updated = null; }
     }
 
     public class TextAsset : Object

@@ -305,7 +305,10 @@ public class BotTests
         Scene s = SceneBuilder.Build();
         RemoteSettings.SetFloat("Enemy_DecreaseAccuracyTimeForCategory", remote);
         RemoteSettings.ForceUpdate();
-        Assert.All(s.Enemies.Where(e => e.gameObject.activeSelf),
-            e => Assert.Equal(expected, H(e).ShootingHandler.DecreaseAccuracyTime, 3));
+        // Survive then shows the bots that were hidden when the update came.
+        s.GameMode.SetGameMode(GameMode.eGameMode.Survive);
+        GameManager.Link.StartGame();
+        Engine.Step();
+        Assert.All(s.Enemies, e => Assert.Equal(expected, H(e).ShootingHandler.DecreaseAccuracyTime, 3));
     }
 }

@@ -66,7 +66,7 @@ public class StoreTests
 
     #region Jobs
     [Fact]
-    public void SavedProgress_FirstStartDefaults_AndPurchasesSurviveANewPlayer()
+    public void SavedProgress_FirstStartDefaults_RoundAndPurchasesSurviveARelaunch()
     {
         Open();
         Assert.Equal(1, PlayerPrefs.GetInt("FirstStart"));
@@ -76,15 +76,27 @@ public class StoreTests
         Click(0, 1, 0, 4);
         Click(1, 0, 1, 2);
         Click(2, 0, 0, 3);
+        Click(4, 0, 0, 1);
         store.OnClickImproveParam((int)ImproveParamTypes.Speed);
         store.InfoDialog.OnClickAcceptOffer();
+        store.Close();
+        GameManager.Link.StartGame();
+        Engine.Step();
+        Enemy bot = s.Enemies.First(e => e.gameObject.activeSelf);
+        bot.TakeDamage(1000, s.Player);
+        s.Player.TakeDamage(1000, bot);
+        var saved = (data.GetPlayerDNA(), data.GetPlayerLVLPoints(), data.GetPlayerExp());
+        Assert.True(saved.Item3 > 0);
 
-        Player p = NewPlayer();
-        Assert.Equal((3500, 4, 1), (p.PlayerData.GetPlayerDNA(), p.PlayerData.GetPlayerLVLPoints(), p.ImproveParam.GetImproveParam(ImproveParamTypes.Speed)));
+        s = SceneBuilder.Build(relaunch: true);
+        Player p = s.Player;
+        Assert.Equal(saved, (data.GetPlayerDNA(), data.GetPlayerLVLPoints(), data.GetPlayerExp()));
+        Assert.Equal(1, p.ImproveParam.GetImproveParam(ImproveParamTypes.Speed));
         Assert.Equal((eSkinCategory.Techno, 1), (p.Skin.GetForeLimbsIndex().SkinCategory, p.Skin.GetForeLimbsIndex().SkinIndex));
         Assert.True(p.Skin.IsElementBought(eSkinElement.ForeLimbs, eSkinCategory.Techno, eSkinType.Type1, 1));
         Assert.Equal((WeaponsManager.eType.GrenadeLauncher, 2), (p.Weapon.GetWeaponType(), p.Weapon.GetWeaponViewID()));
         Assert.Equal((1, Abilities.eType.Invulnerability), (p.Abilities.AbilityStatus[3], p.Abilities.GetSelectedAbility()));
+        Assert.Equal(Satellites.Satellites.eType.Techno_Disciple, p.Satellites.GetSelectedSatellite());
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -44,17 +44,15 @@ public class TuningTests
             Assert.Equal(0.3f, bot.GetComponent<SporeAI.Handler>().ShootingHandler.DecreaseAccuracyTime);
         }
 
-        // Food counts and ability coefficients are read once, when their owner starts.
+        // Food counts and ability coefficients are read once, when the scene starts: the next launch.
         RemoteSettings.SetInt("AmountOfFood", 4);
         RemoteSettings.SetInt("AmountOfCemeteryFoodOnOneCem", 3);
         RemoteSettings.SetFloat("Ability_StrengtheningCoef", 3);
-        FoodManager food = new GameObject("NextFoodManager").AddComponent<FoodManager>();
-        food.FoodPrefab = scene.FoodManager.FoodPrefab;
-        food.poolMeshStandartFood = scene.FoodManager.poolMeshStandartFood;
-        Engine.Step();
-        Assert.Equal(4, food.GetStandartFood().Count);
-        Assert.Equal(3, food.GetCemeteryFood().Count);
-        Assert.Equal(3f, new Abilities(player).StrengtheningCoef);
+        scene = SceneBuilder.Build(relaunch: true);
+        Assert.Equal(4, scene.FoodManager.GetStandartFood().Count);
+        Assert.Equal(3, scene.FoodManager.GetCemeteryFood().Count);
+        Assert.Equal(3f, scene.Player.Abilities.StrengtheningCoef);
+        Assert.Equal(32.2f, scene.Player.GetDamageFromImprove(), 3);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -295,12 +295,19 @@ public class WorldTests
     }
 
     [Fact]
-    public void BonusDna_PaysPlayerBuffsBonus()
+    public void BonusDna_PaysPlayerBuffsBonus_AlsoInARoundAfterADeath()
     {
-        Play();
+        Scene s = Play();
         P.Buffs.ActivateBuff(BT.BonusDNA);
         Assert.Equal(50, Get("Data_DNA"));
         Assert.False(P.Buffs.IsBuffActive(BT.BonusDNA));
+
+        P.TakeDamage(1000, s.Enemies[0]);
+        Steps(10);
+        GameManager.Link.StartGame();
+        Engine.Step();
+        P.Buffs.ActivateBuff(BT.BonusDNA);
+        Assert.Equal(100, Get("Data_DNA"));
     }
 
     [Theory]

@@ -14,7 +14,7 @@ public class MI_StoreCurrencyExchange : MonoBehaviour
     public Text[] TxtCount;
     void Start()
     {
-        player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
+        player = MI_Menu.Link.Store.Player;
         if (player == null)
         {
             Debug.LogError("Player not found!");

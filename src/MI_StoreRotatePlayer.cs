@@ -13,7 +13,7 @@ public class MI_StoreRotatePlayer : MonoBehaviour
     // Use this for initialization
     private void Start()
     {
-        _player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
+        _player = MI_Menu.Link.Store.Player;
     }
 
     public void OnClickDownToPanel()

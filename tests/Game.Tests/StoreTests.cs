@@ -240,6 +240,32 @@ public class StoreTests
     }
 
     [Fact]
+    public void AfterADeath_TheStoreFirstOpened_RotatesTheMonsterAndExchanges()
+    {
+        s = SceneBuilder.Build();
+        s.GameManager.StartGame();
+        Engine.Step();
+        s.Player.TakeDamage(1000, s.Enemies.First(e => e.gameObject.activeSelf));
+        Engine.Step();
+        Assert.False(s.Player.gameObject.activeSelf);
+        data.SetPlayerLVLPoints(1);
+        int dna = data.GetPlayerDNA();
+        store.Open();
+        Engine.Step();
+
+        Input.mousePosition = new Vector3(960, 540, 0);
+        s.RotatePanel.OnClickDownToPanel();
+        Input.mousePosition = new Vector3(1152, 540, 0);
+        Engine.Step();
+        Assert.Equal(330f, s.Player.transform.eulerAngles.y, 1);
+        MI_StoreCurrencyExchange ex = Exchange();
+        ex.exchangeLVLToDNA(1);
+        ex.exchangeMenuAccept();
+        Assert.Equal((0, dna + 1000), (data.GetPlayerLVLPoints(), data.GetPlayerDNA()));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void DailyReward_HidesMenuMonster_ShowsRewardAndPays_CloseBringsTheMonsterBack()
     {
         s = SceneBuilder.Build();

@@ -56,9 +56,9 @@ public class Scene
 public static class SceneBuilder
 {
     /// <summary>
-    /// Bots in the pool: the most any mode spawns (GameConstants.GameMode_CountBot + 1).
+    /// Bots in the pool: the most any mode spawns (GameConstants.GameMode_CountBot).
     /// </summary>
-    public const int EnemyCount = 10;
+    public const int EnemyCount = 9;
     public const int MonsterRemainsCount = 10;
     /// <summary>
     /// Cells of a store drum: the most elements a drum holds (skin drums: categories x elements).

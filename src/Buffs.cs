@@ -33,10 +33,15 @@ public class Buffs
         BuffActiveTimer = new float[MAX_COUNT_BUFFS];
 
         LoadRemoteSettings();
-        // Each instance subscribes to remote updates and never unsubscribes.
+        // Each instance subscribes to remote updates until its monster calls Destroy.
         RemoteSettings.Updated += LoadRemoteSettings;
 
         _monster = monster;
+    }
+
+    public void Destroy()
+    {
+        RemoteSettings.Updated -= LoadRemoteSettings;
     }
 
     private void LoadRemoteSettings()

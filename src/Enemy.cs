@@ -72,6 +72,7 @@ public class Enemy : Monster, ISporeAIController {
     {
         DelegatesManager.OnEnemyFreeze -= OnEnemyFreeze;
         DelegatesManager.OnMonsterUnFreezed -= OnEnemyUnfreezed;
+        Buffs.Destroy();
     }
 
     /// <summary>
@@ -374,8 +375,8 @@ public class Enemy : Monster, ISporeAIController {
     }
 
     /// <summary>
-    /// Below 30% health the answer is false; at or above 30% the final return is reached and the
-    /// answer is true whatever the rolls give.
+    /// Below 30% health the answer is false; from 70% it is true on 71 of 100 rolls, from 40% to
+    /// 70% on 31 of 100, and otherwise false.
     /// </summary>
     public bool IsBotVisitOnCemetery()
     {
@@ -389,7 +390,7 @@ public class Enemy : Monster, ISporeAIController {
             healthTakeDamageRatio <= 0.7f &&
             Random.Range(0,100) <= 30) return true;
 
-        return true;
+        return false;
     }
 
     /// <summary>

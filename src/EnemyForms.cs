@@ -64,6 +64,11 @@ public class EnemyForms : MonoBehaviour
         RemoteSettings.Updated += HandleRemoteUpdate;
     }
 
+    void OnDestroy()
+    {
+        RemoteSettings.Updated -= HandleRemoteUpdate;
+    }
+
     private void HandleRemoteUpdate()
     {
         _LevelToCategory = RemoteSettings.GetInt("Enemy_LevelsToOneCategory", _LevelToCategory);

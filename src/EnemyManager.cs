@@ -41,9 +41,9 @@ public class EnemyManager : MonoBehaviour
         for (int i = 0; i < PoolEnemy.Length; i++)
         {
 
-            // The test is <=, so countBot + 1 enemies spawn; with countBot 5 and a pool of 10,
-            // indices 0 to 5 spawn and 6 to 9 are deactivated.
-            if (i <= countBot)
+            // countBot enemies spawn; with countBot 5 and a pool of 10, indices 0 to 4 spawn and 5
+            // to 9 are deactivated.
+            if (i < countBot)
             {
                 Enemy enemy = PoolEnemy[i].GetComponent<Enemy>();
                 // Each spawned enemy receives its own index in the pool.

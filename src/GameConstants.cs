@@ -28,7 +28,7 @@ public static class GameConstants
     /// </summary>
     public const int FORM_COUNT_TYPES_IN_CATEGORY = 3;
     /// <summary>
-    /// Must equal FORM_COUNT_TYPES_IN_CATEGORY: the remote skin table rolls over on it.
+    /// Skin elements of one type; the remote skin table rolls over into the next type on it.
     /// </summary>
     public const int FORM_COUNT_ELEMENTS_IN_TYPE = 3;
     #endregion
@@ -65,8 +65,8 @@ public static class GameConstants
     #endregion
 
     /// <summary>
-    /// EnemyManager spawns one bot more than this number (indices 0..count), so the Enemy pool needs
-    /// at least count + 1 objects.
+    /// EnemyManager spawns this many bots (indices 0..count - 1), so the Enemy pool needs at least
+    /// count objects.
     /// </summary>
     public static int GameMode_CountBot(GameMode.eGameMode mode)
     {

@@ -135,10 +135,10 @@ public class ImproveParams
 
                 if (skinParam == -999)
                 {
-                    // This path assumes both Skin and Weapon are set; a null Weapon here throws,
-                    // unlike the WeaponDamage case below.
+                    // A monster with no weapon adds no weapon impact.
                     skinParam = monster.Skin.GetImpactParam(MonsterSkin.ImpactParams.Damage, monster.Skin.GetForeLimbsIndex(), monster.Skin.GetBodyIndex(), monster.Skin.GetHindLimbsIndex());
-                    skinParam += monster.Weapon.GetImpactParam(MonsterSkin.ImpactParams.Damage);
+                    if (monster.Weapon != null)
+                        skinParam += monster.Weapon.GetImpactParam(MonsterSkin.ImpactParams.Damage);
                 }
                 break;
             case ImproveParamTypes.Speed:
@@ -150,7 +150,8 @@ public class ImproveParams
                 {
 
                     skinParam = monster.Skin.GetImpactParam(MonsterSkin.ImpactParams.Speed, monster.Skin.GetForeLimbsIndex(), monster.Skin.GetBodyIndex(), monster.Skin.GetHindLimbsIndex());
-                    skinParam += monster.Weapon.GetImpactParam(MonsterSkin.ImpactParams.Speed);
+                    if (monster.Weapon != null)
+                        skinParam += monster.Weapon.GetImpactParam(MonsterSkin.ImpactParams.Speed);
                 }
 
                 break;
@@ -162,7 +163,8 @@ public class ImproveParams
                 if (skinParam == -999)
                 {
                     skinParam = monster.Skin.GetImpactParam(MonsterSkin.ImpactParams.MaxHealth, monster.Skin.GetForeLimbsIndex(), monster.Skin.GetBodyIndex(), monster.Skin.GetHindLimbsIndex());
-                    skinParam += monster.Weapon.GetImpactParam(MonsterSkin.ImpactParams.MaxHealth);
+                    if (monster.Weapon != null)
+                        skinParam += monster.Weapon.GetImpactParam(MonsterSkin.ImpactParams.MaxHealth);
                 }
                 break;
             case ImproveParamTypes.WeaponDamage:
@@ -190,6 +192,10 @@ public class ImproveParams
                         value = skinParams;
                     }
                     skinParam = 0;
+                }
+                else
+                {
+                    return 0;
                 }
 
                 formulaCoef = Weapons.WeaponsManager.Link.ImproveCoef;

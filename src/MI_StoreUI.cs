@@ -280,7 +280,17 @@ public class MI_StoreUI : MonoBehaviour
     /// </summary>
     internal void AcceptAllTextSkinParamsImpact()
     {
-        foreach (StoreDrum item in PanelDrums[(int)MI_Menu.Link.Store.ActualDrumTab].Drum)
+        // The skin tab's drums are those of the sub-skin panel, as in FillDrums.
+        PanelDrums currentPanel;
+        if ((int)MI_Menu.Link.Store.ActualDrumTab == 0)
+        {
+            currentPanel = AllSkinElementsPanels[(int)MI_Menu.Link.Store.ActualSubSkinTab];
+        }
+        else
+        {
+            currentPanel = PanelDrums[(int)MI_Menu.Link.Store.ActualDrumTab];
+        }
+        foreach (StoreDrum item in currentPanel.Drum)
         {
             AcceptTextSkinAndWeaponsParamsImpact(item);
         }

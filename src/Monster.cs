@@ -479,7 +479,7 @@ public class Monster : WorldObjectSpawner, IDamageReason, IBehaviourObject, ISta
         Transform satelliteContainer = Container.transform;
 
         // Created off to the side, then placed under the owner by SpawnUnderMonster.
-        GameObject satellite = GameObject.Instantiate(PrefabsSatellites.Link.prefabSatellite, new Vector3(-100,0,0), new Quaternion(0,0,0,0));
+        GameObject satellite = GameObject.Instantiate(PrefabsSatellites.Link.prefabSatellite, new Vector3(-100,0,0), Quaternion.identity);
         satellite.transform.SetParent(satelliteContainer);
 
         var satelliteScript = satellite.GetComponent<Satellites.Handler>();

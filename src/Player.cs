@@ -252,7 +252,8 @@ public class Player : Monster
         // and the arrow.
         if (tempWeaponFireDir.magnitude > 0)
         {
-            Weapon.Fire(tempWeaponFireDir);
+            if(Weapon != null)
+                Weapon.Fire(tempWeaponFireDir);
             animationController.Shooting(true);
         }
         Vector3 ShootingArrowPos = bodyTransform.position;
@@ -327,7 +328,8 @@ public class Player : Monster
 
         MonsterStatus = eMonsterStatus.Death;
         gameObject.SetActive(false);
-        Weapon.HideWeapon();
+        if(Weapon != null)
+            Weapon.HideWeapon();
     }
     
     
@@ -362,6 +364,7 @@ public class Player : Monster
     private void OnDestroy()
     {
         PlayerBuffs.Destroy();
+        Buffs.Destroy();
     }
 
     public void OnDeathFromWorm()

@@ -21,9 +21,10 @@ public class PlayerBuffs {
 
     public void Destroy()
     {
-        // The buff subscription is static and keeps this object alive, so Destroy must be called
-        // when the player goes away.
+        // The subscriptions are static and keep this object alive, so Destroy must be called when
+        // the player goes away.
         GameInterfaceDelegates.OnBuffActivated -= OnPlayerTakeOnceDNABuff;
+        RemoteSettings.Updated -= LoadRemoteSettings;
     }
     
     private int BonusDNACount = GameConstants.defaultBuffBonusDNA;

@@ -43,6 +43,11 @@ public class RemoteSettingsMonster : MonoBehaviour
         RemoteSettings.Updated += HandleRemoteUpdate;
     }
 
+    void OnDestroy()
+    {
+        RemoteSettings.Updated -= HandleRemoteUpdate;
+    }
+
     private void HandleRemoteUpdate()
     {
         FillSkinParam("SkinParam_BodyDamage", MonsterSkin.eSkinElement.Body);
@@ -148,8 +153,9 @@ public class RemoteSettingsMonster : MonoBehaviour
                 currentElementType = 0;
             }
 
-            // This rollover compares the type index against the same element count.
-            if (currentTypeCategory == GameConstants.FORM_COUNT_ELEMENTS_IN_TYPE)
+            // The type index rolls over into the next category after FORM_COUNT_TYPES_IN_CATEGORY
+            // types.
+            if (currentTypeCategory == GameConstants.FORM_COUNT_TYPES_IN_CATEGORY)
             {
                 currentCategory++;
 

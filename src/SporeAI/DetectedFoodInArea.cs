@@ -4,7 +4,7 @@ using UnityEngine;
 namespace SporeAI
 {
 	/// <summary>
-	/// Food seen by a bot. Duplicates are not filtered, so the same food may be listed twice.
+	/// Food seen by a bot, each listed once.
 	/// </summary>
 	public class DetectedFoodInArea
 	{
@@ -15,7 +15,7 @@ namespace SporeAI
 		public void OnFoodWasDetectedInArea(DetectedObject detectedObject)
 		{
 			Food currentFood = detectedObject.gameObject.GetComponent<Food>();
-			if (currentFood != null) FoodInArea.Add(currentFood);
+			if (currentFood != null && !Helper.ListHelp.IsHasElementInList(FoodInArea, currentFood)) FoodInArea.Add(currentFood);
 		}
 
 		public void OnFoodLeftArea(DetectedObject detectedObject)

@@ -80,8 +80,7 @@ namespace SporeAI
                 }
             }
 
-            // Runs even for an empty list, but the update itself does nothing when the incoming
-            // list is empty.
+            // Runs even for an empty list, so everything recorded then leaves.
             UpdateAllReceivedObjectList(detectedObjects);
         }
 
@@ -130,7 +129,7 @@ namespace SporeAI
         public void UpdateAllReceivedObjectList(List<DetectedObject> detectedObjects)
         {
             //actualize full list
-            if (AllReceivedObjects.Count > 0 && detectedObjects.Count > 0)
+            if (AllReceivedObjects.Count > 0)
             {
                 // Iterates over a copy because entries are removed inside the loop.
                 foreach (var obj in AllReceivedObjects.ToArray())
@@ -138,9 +137,9 @@ namespace SporeAI
                     var isDestroyed = false;
                     foreach (var dtObj in detectedObjects)
                     {
-                        // Reference comparison: a fresh DetectedObject for the same game object
-                        // counts as absent here.
-                        if (obj == dtObj)
+                        // Matched by game object, as when recorded, so a fresh DetectedObject for
+                        // the same game object counts as present.
+                        if (obj.gameObject == dtObj.gameObject)
                         {
                             isDestroyed = true;
                         }

@@ -94,10 +94,11 @@ namespace SporeAI
             {
                 return;
             }
-            // Rotates the last destination, read as a flat x/z vector, by a random 45 to 89
-            // degrees, since the integer range excludes 90.
-            _newDestination =
-                Helper.RotateDirectionVector(new Vector2(_destination.x, _destination.z),
+            // Rotates the way from the bot to its last destination, a flat x/z vector, by a random
+            // 45 to 89 degrees, since the integer range excludes 90.
+            var position = _handler.Controller.GetTransform().position;
+            _newDestination = position +
+                Helper.RotateDirectionVector(new Vector2(_destination.x - position.x, _destination.z - position.z),
                     UnityEngine.Random.Range(45, 90));
             _MoveToChangedDirectionTimer = TimeForMoveToChangedDirection;
         }
@@ -105,6 +106,8 @@ namespace SporeAI
         void OnEnemyLeftFollowZone(ISporeAIController delegateOwner, Monster whoLeft)
         {
             if(!_handler.Controller.Equals(delegateOwner))
+                return;
+            if(!whoLeft.Equals(_ObjectFromRunAway))
                 return;
 
             // Clearing the threat stops movement, because Update returns while it is null.

@@ -35,12 +35,12 @@ public class BotTests
     static int Shots(Enemy e) => e.Weapon.SrcAudio.Played.Count;
 
     [Fact]
-    public void SceneStart_SpawnsCountBotPlusOneNamedDressedArmedBotsAwayFromPlayer()
+    public void SceneStart_SpawnsCountBotNamedDressedArmedBotsAwayFromPlayer()
     {
         Scene s = SceneBuilder.Build();
         List<string> names = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "BotNickNames.xml"))
             .Descendants("Nickname").Select(n => n.Value).ToList();
-        int count = GameConstants.GameMode_CountBot(GameMode.eGameMode.Classic) + 1;
+        int count = GameConstants.GameMode_CountBot(GameMode.eGameMode.Classic);
 
         foreach (Enemy e in s.Enemies.Take(count))
         {
@@ -151,7 +151,7 @@ public class BotTests
         {
             EnemyManager.Link.SpawnAllEnemy();
             List<Enemy> bots = s.Enemies.Where(e => e.gameObject.activeSelf).ToList();
-            Assert.Equal(GameConstants.GameMode_CountBot(mode) + 1, bots.Count);
+            Assert.Equal(GameConstants.GameMode_CountBot(mode), bots.Count);
             foreach (Enemy e in bots)
             {
                 // 10 points: higher band 11..floor(1.2*10+2), lower band up to 10.
@@ -219,17 +219,35 @@ public class BotTests
         Scene s = SceneBuilder.Build();
         Enemy bot = s.Enemies[0];
         GameObject eastBorder = GameObject.FindGameObjectsWithTag("LevelBorder").Single(b => b.transform.position.x > 40);
-        bot.transform.position = new Vector3(45, 0, 0);
-        s.Player.transform.position = new Vector3(40, 0, 0);
+        // Off the x axis, far from the world origin: the turn is taken about the bot.
+        bot.transform.position = new Vector3(45, 0, 5);
+        s.Player.transform.position = new Vector3(40, 0, 5);
 
         SporeAI.Delegates.ChangeBotBehaviour(bot, Handler.BehaviourType.RunAway, s.Player);
         H(bot).RunAwayHandler.Update();
-        Assert.Equal(new Vector3(49, 0, 0), H(bot).Agent.destination);
+        Assert.Equal(new Vector3(49, 0, 5), H(bot).Agent.destination);
 
         H(bot).DetectionAreaHandler.ReceiveDetectedObjects(new List<DetectedObject> { new DetectedObject { gameObject = eastBorder, distance = 5 } });
         H(bot).RunAwayHandler.Update();
-        Assert.True(H(bot).Agent.destination.x < 45);
-        Assert.True(Math.Abs(H(bot).Agent.destination.z) > 5);
+        Vector3 way = Field<Vector3>(H(bot).RunAwayHandler, "_destination") - bot.transform.position;
+        Assert.InRange(Mathf.Atan2(way.z, way.x) * Mathf.Rad2Deg, 44.9f, 89f);
+    }
+
+    [Fact]
+    public void FoodInSight_IsListedOnceUntilItLeavesTheArea()
+    {
+        Scene s = SceneBuilder.Build();
+        Enemy bot = Alone(s);
+        List<Food> seen = H(bot).DetectionAreaHandler.DetectedFoodInArea.FoodInArea;
+        Food food = s.Food.First(f => f.FoodType == FoodManager.fType.Standart && f.gameObject.activeSelf);
+        food.transform.position = bot.transform.position + new Vector3(6, 0, 0);
+
+        Steps(1f);
+        Assert.Single(seen, food);
+
+        food.transform.position = bot.transform.position + new Vector3(30, 0, 0);
+        Steps(0.5f);
+        Assert.DoesNotContain(food, seen);
     }
 
     [Fact]
@@ -288,6 +306,20 @@ public class BotTests
         H(bot).IdleBehaviourHandler.ResetGoal();
         H(bot).IdleBehaviourHandler.Update();
 
+        if (expected == "cemetery")
+        {
+            // A healthy bot visits the cemetery on 71 of 100 rolls, else goes for the food.
+            int n = 2000, visits = 0;
+            for (int i = 0; i < n; i++)
+            {
+                H(bot).IdleBehaviourHandler.ResetGoal();
+                H(bot).IdleBehaviourHandler.Update();
+                if (H(bot).Agent.destination == cemetery.transform.position) visits++;
+                else Assert.Equal(food.transform.position, H(bot).Agent.destination);
+            }
+            Assert.InRange(visits / (double)n, 0.68, 0.74);
+            return;
+        }
         if (expected == "walking")
         {
             Assert.True(H(bot).FollowHandler.IsAlreadyFollow(s.Slider));

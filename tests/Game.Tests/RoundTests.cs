@@ -50,7 +50,7 @@ public class RoundTests
         Assert.Contains(player.SpawnPoints, p => p.transform.position == player.transform.position);
         Assert.Equal(Monster.eMonsterStatus.Alive, player.MonsterStatus);
         var bots = scene.Enemies.Where(e => e.gameObject.activeSelf).ToList();
-        Assert.Equal(GameConstants.GameMode_CountBot(GameMode.eGameMode.Survive) + 1, bots.Count);
+        Assert.Equal(GameConstants.GameMode_CountBot(GameMode.eGameMode.Survive), bots.Count);
         Assert.All(bots, b => Assert.True(b.GetHealth() > 0 && b.MonsterStatus == Monster.eMonsterStatus.Alive));
         Assert.Contains(scene.Food, f => f.gameObject.activeSelf && f.FoodType == FoodManager.fType.Standart);
         Assert.Empty(Engine.Exceptions);
@@ -88,6 +88,28 @@ public class RoundTests
         for (int i = 0; i < frames; i++) Engine.Step();
         Vector3 d = player.transform.position - from;
         return d.x;
+    }
+
+    [Fact]
+    public void NoWeapon_RoundStarts_RightStickTurnsTheArrow_NoWeaponDamageBonus_PlayerDies()
+    {
+        Scene scene = SceneBuilder.Build();
+        Player player = scene.Player;
+        // A monster without a weapon child, which Start and Spawn allow.
+        player.Weapon = null;
+        scene.GameManager.StartGame();
+        Engine.Step();
+        GameObject arrow = GameObject.FindGameObjectWithTag("ShootingArrow");
+
+        CnInputManager.SetAxis("Horizontal2", -1);
+        CnInputManager.SetAxis("Vertical2", 0);
+        for (int i = 0; i < 5; i++) Engine.Step();
+        Assert.Equal(180f, arrow.transform.eulerAngles.y, 3);
+        Assert.Equal(0f, player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.WeaponDamage));
+
+        player.TakeDamage(1000, ActiveBot(scene));
+        Assert.Equal(Monster.eMonsterStatus.Death, player.MonsterStatus);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

@@ -166,7 +166,7 @@ public class Enemy : Monster, ISporeAIController {
             _SleepEffect.SetActive(false);
         }
 
-        SpawnObject(gameObject, _ColliderRadius, GameConstants.DistanceEnemySpawnКRegardingPlayer, 5f);
+        SpawnObject(gameObject, _ColliderRadius, GameConstants.DistanceEnemySpawnRegardingPlayer, 5f);
 
         int nickIndex = Random.Range(0, EnemyManager.Link.EnemyNames.Count);
         StatusBar.UpdateNickName(EnemyManager.Link.EnemyNames[nickIndex]);

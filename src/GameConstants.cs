@@ -15,7 +15,7 @@ public static class GameConstants
     /// Minimum distance from the player for a spawning bot or walking food; more than the bots'
     /// 15-unit shoot zone.
     /// </summary>
-    public const float DistanceEnemySpawnКRegardingPlayer = 25f;
+    public const float DistanceEnemySpawnRegardingPlayer = 25f;
     #endregion
 
     #region Monster forms

@@ -98,7 +98,7 @@ namespace WalkingFood
             Delegates.ChangeBotControllSystem(controller, ControlSystem.StandartPhysics);
             Delegates.ChangeBotBehaviour(controller, SporeAI.Handler.BehaviourType.Idle);
             Handler.IdleBehaviourHandler.ResetGoal();
-            SpawnObject(gameObject, ColliderRadius, GameConstants.DistanceEnemySpawnКRegardingPlayer);
+            SpawnObject(gameObject, ColliderRadius, GameConstants.DistanceEnemySpawnRegardingPlayer);
             rigidBody.velocity = Vector3.zero;
 
             // Raised after repositioning so listeners such as the runner's health reset see the

@@ -56,7 +56,7 @@ public class BotTests
             Assert.NotNull(e.Skin.HindLimbs.sharedMesh);
             Assert.NotNull(e.Weapon.GetComponent<MeshFilter>().mesh);
             Assert.Equal(e.Level < s.Player.Level ? 0.9f : 1f, e.transform.localScale.x, 3);
-            Assert.True(Flat(e.transform.position, s.Player.transform.position) >= GameConstants.DistanceEnemySpawnКRegardingPlayer);
+            Assert.True(Flat(e.transform.position, s.Player.transform.position) >= GameConstants.DistanceEnemySpawnRegardingPlayer);
         }
         Assert.All(s.Enemies.Skip(count), e => Assert.False(e.gameObject.activeSelf));
         Assert.Empty(Engine.Exceptions);
@@ -159,7 +159,7 @@ public class BotTests
                 else Assert.InRange(e.Level, 1, 10);
                 Assert.Equal(e.Level - 1, e.ImproveParam.ImproveParam.Values.Sum());
                 Assert.True(H(e).IdleBehaviourHandler.IsIdleBehaviour);
-                Assert.True(Flat(e.transform.position, s.Player.transform.position) >= GameConstants.DistanceEnemySpawnКRegardingPlayer);
+                Assert.True(Flat(e.transform.position, s.Player.transform.position) >= GameConstants.DistanceEnemySpawnRegardingPlayer);
             }
         }
         Assert.Empty(Engine.Exceptions);

@@ -115,19 +115,19 @@ public class Abilities
 
     public void BuyAbility(eType Ability)
     {
-        int num = (int)Ability;
+        int abilityID = (int)Ability;
 
         if (monster is Player)
         {
             Player p = (Player)monster;
 
             // Buying needs enough DNA; otherwise nothing is charged or given.
-            if (p.PlayerData.GetPlayerDNA() < PrefabsAbilities.Link.PoolAbilitiesData[num].CostDNA)
+            if (p.PlayerData.GetPlayerDNA() < PrefabsAbilities.Link.PoolAbilitiesData[abilityID].CostDNA)
             {
                 return;
             }
 
-            p.PlayerData.AddPlayerDNA(-PrefabsAbilities.Link.PoolAbilitiesData[num].CostDNA);
+            p.PlayerData.AddPlayerDNA(-PrefabsAbilities.Link.PoolAbilitiesData[abilityID].CostDNA);
             GiveAbility(Ability);
             AudioManager.Link.playShopBuy();
         }

@@ -17,24 +17,24 @@ public class DetectedWalkingFoodInArea
 
     public void OnWalkingFoodWasDetectedInArea(DetectedObject detectedObject)
     {
-        WalkingFood.WalkingFood sliderFood = detectedObject.gameObject.GetComponent<WalkingFood.WalkingFood>();
-        if (sliderFood != null)
+        WalkingFood.WalkingFood walkingFood = detectedObject.gameObject.GetComponent<WalkingFood.WalkingFood>();
+        if (walkingFood != null)
         {
             // No duplicate check, so a food reported twice is listed twice and one leave event
             // removes only one copy.
-            WalkingFoodInArea.Add(sliderFood);
+            WalkingFoodInArea.Add(walkingFood);
         }
     }
 
     public void OnWalkingFoodLeftArea(DetectedObject detectedObject)
     {
-        WalkingFood.WalkingFood sliderFood = detectedObject.gameObject.GetComponent<WalkingFood.WalkingFood>();
-        if (sliderFood != null)
+        WalkingFood.WalkingFood walkingFood = detectedObject.gameObject.GetComponent<WalkingFood.WalkingFood>();
+        if (walkingFood != null)
         {
-            WalkingFoodInArea.Remove(sliderFood);
+            WalkingFoodInArea.Remove(walkingFood);
             // The follow-zone event fires only when the leaving food is the object this bot is
             // chasing.
-            if (_handler.FollowHandler.IsAlreadyFollow(sliderFood))
+            if (_handler.FollowHandler.IsAlreadyFollow(walkingFood))
             {
                 Delegates.Behaviour_OnWalkingFoodLeftFollowZone(_handler.Controller);
             }

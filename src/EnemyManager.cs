@@ -75,9 +75,9 @@ public class EnemyManager : MonoBehaviour
         {
             xmlDocument.Load(reader);
 
-            var cxmlNodeList = xmlDocument.GetElementsByTagName("Nickname");
+            var xmlNodeList = xmlDocument.GetElementsByTagName("Nickname");
 
-            foreach (XmlNode xmlelement in cxmlNodeList)
+            foreach (XmlNode xmlelement in xmlNodeList)
             {
                 EnemyNames.Add(xmlelement.InnerText);
             }

@@ -100,9 +100,9 @@ public class ImproveParams
                 {
                     return 0;
                 }
-                Weapons.WeaponsManager.eType weaponTypes = monster.Weapon.GetWeaponType();
+                Weapons.WeaponsManager.eType weaponType = monster.Weapon.GetWeaponType();
                 int weaponViewID = monster.Weapon.GetWeaponViewID();
-                value = Weapons.WeaponsManager.Link.Guns[(int)weaponTypes].Params[weaponViewID].Damage;
+                value = Weapons.WeaponsManager.Link.Guns[(int)weaponType].Params[weaponViewID].Damage;
                 break;
         }
 

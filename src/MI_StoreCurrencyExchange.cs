@@ -136,10 +136,10 @@ public class MI_StoreCurrencyExchange : MonoBehaviour
     /// </summary>
     public void updateExchMenuContent()
     {
-        string iconValute = "";
+        string currencyIcon = "";
 
-        if ((PlayerPrefs.GetInt("Exchange_Type") - 1) == 0) iconValute = "LVLIcon"; else iconValute = "DNAIcon";
-        txtCosts.text = "It costs: " + getCostExch(PlayerPrefs.GetInt("Exchange_Type"), PlayerPrefs.GetInt("Exchange_Point")) + " <sprite name=" + iconValute + ">";
+        if ((PlayerPrefs.GetInt("Exchange_Type") - 1) == 0) currencyIcon = "LVLIcon"; else currencyIcon = "DNAIcon";
+        txtCosts.text = "It costs: " + getCostExch(PlayerPrefs.GetInt("Exchange_Type"), PlayerPrefs.GetInt("Exchange_Point")) + " <sprite name=" + currencyIcon + ">";
         if (PlayerPrefs.GetInt("Exchange_Type") == 1)
         {
             TxtCount[0].text = "" + PlayerPrefs.GetInt("Exchange_Point");

@@ -124,17 +124,17 @@ public class MI_StoreUI : MonoBehaviour
         // PanelDrums.
         if ((int)tab == 0 || tab == MI_MenuStore.eDrumTab.Misc)
         {
-            int num;
+            int elementType;
             PanelDrums currentPanel;
             if ((int)tab == 0)
             {
                 currentPanel = AllSkinElementsPanels[(int)MI_Menu.Link.Store.ActualSubSkinTab];
-                num = (int)MI_Menu.Link.Store.ActualSubSkinTab;
+                elementType = (int)MI_Menu.Link.Store.ActualSubSkinTab;
             }
             else
             {
                 currentPanel = PanelDrums[(int)tab];
-                num = (int)tab;
+                elementType = (int)tab;
             }
 
             // The drum index is used as the skin type, so drum order must match that enum.
@@ -145,7 +145,7 @@ public class MI_StoreUI : MonoBehaviour
                 // Each drum collects its elements from every form category in order.
                 for (int j = 0; j < GameConstants.FORM_COUNT_CATEGORIES; j++)
                 {
-                    currentPanel.Drum[drumID].dataElement.AddRange(MI_Menu.Link.Store.Player.Skin.GetMonsterSkinElements((MonsterSkin.eSkinElement)num, (MonsterSkin.eSkinCategory)j, (MonsterSkin.eSkinType)drumID));
+                    currentPanel.Drum[drumID].dataElement.AddRange(MI_Menu.Link.Store.Player.Skin.GetMonsterSkinElements((MonsterSkin.eSkinElement)elementType, (MonsterSkin.eSkinCategory)j, (MonsterSkin.eSkinType)drumID));
                 }
                 // The drum's maximum always equals the count just loaded.
                 currentPanel.Drum[drumID].MaximumDrumElement = currentPanel.Drum[drumID].dataElement.Count;
@@ -241,8 +241,8 @@ public class MI_StoreUI : MonoBehaviour
     internal void AcceptTextAbilityDescription(StoreDrum drum)
     {
         // The selected index is used directly as the ability type and description index.
-        int actuaselement = drum.GetActualSelectElement();
-        txtAbilityDesc.text = "<color=#0180b5cc>" + MI_Menu.Link.Store.Player.Abilities.GetName((Abilities.eType)actuaselement) + "</color>" + "\n" + Abilities.Description[actuaselement];
+        int actualElement = drum.GetActualSelectElement();
+        txtAbilityDesc.text = "<color=#0180b5cc>" + MI_Menu.Link.Store.Player.Abilities.GetName((Abilities.eType)actualElement) + "</color>" + "\n" + Abilities.Description[actualElement];
     }
 
     /// <summary>
@@ -414,8 +414,8 @@ public class MI_StoreUI : MonoBehaviour
         // damage match.
         if (drumElem is Weapons.WeaponType)
         {
-            Weapons.WeaponType dE = (Weapons.WeaponType)drumElem;
-            newWeapon = Weapons.WeaponsManager.Link.Guns[(int)dE.Type].Params[dE.ViewID].Damage;
+            Weapons.WeaponType weaponType = (Weapons.WeaponType)drumElem;
+            newWeapon = Weapons.WeaponsManager.Link.Guns[(int)weaponType.Type].Params[weaponType.ViewID].Damage;
         }
 
         // The current side uses -999 as its impact argument.

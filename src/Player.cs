@@ -82,11 +82,11 @@ public class Player : Monster
         BaseAwake();
         ShootingArrow = GameObject.FindGameObjectWithTag("ShootingArrow");
         
-        GameObject pupUp = GameObject.FindGameObjectWithTag("VisualCurrency");
+        GameObject popUp = GameObject.FindGameObjectWithTag("VisualCurrency");
         
-        if ( pupUp != null)
+        if ( popUp != null)
         {
-            PopUpCurrency = pupUp.GetComponent<PopupVisualCurrency>();
+            PopUpCurrency = popUp.GetComponent<PopupVisualCurrency>();
         }
 
        
@@ -261,10 +261,10 @@ public class Player : Monster
         if (ShootingArrow != null)
         {
 
-                    Vector3 BB = tempWeaponFireDir.normalized;
+                    Vector3 arrowDirection = tempWeaponFireDir.normalized;
             if (tempWeaponFireDir.magnitude == 0)
             {
-                BB = lastShootingDirection;
+                arrowDirection = lastShootingDirection;
             }
             else
             {
@@ -275,7 +275,7 @@ public class Player : Monster
             
             // Atan2 counts angles counter-clockwise from +x, while a Unity Y rotation turns
             // clockwise seen from above, hence the sign flip.
-            float angleY = Helper.NormalizeAngle(Mathf.Atan2(BB.z, BB.x) * Mathf.Rad2Deg*-1);
+            float angleY = Helper.NormalizeAngle(Mathf.Atan2(arrowDirection.z, arrowDirection.x) * Mathf.Rad2Deg*-1);
 
             ShootingArrow.transform.eulerAngles = new Vector3(0,angleY,0);
             ShootingArrow.transform.position = ShootingArrowPos;

@@ -134,17 +134,17 @@ namespace SporeAI
                 // Iterates over a copy because entries are removed inside the loop.
                 foreach (var obj in AllReceivedObjects.ToArray())
                 {
-                    var isDestroyed = false;
-                    foreach (var dtObj in detectedObjects)
+                    var isStillDetected = false;
+                    foreach (var detectedObject in detectedObjects)
                     {
                         // Matched by game object, as when recorded, so a fresh DetectedObject for
                         // the same game object counts as present.
-                        if (obj.gameObject == dtObj.gameObject)
+                        if (obj.gameObject == detectedObject.gameObject)
                         {
-                            isDestroyed = true;
+                            isStillDetected = true;
                         }
                     }
-                    if (!isDestroyed)
+                    if (!isStillDetected)
                     {
                         OnObjectLeftZone(obj);
                         AllReceivedObjects.Remove(obj);

@@ -116,28 +116,28 @@ namespace SporeAI
 
         public static TrapBuffRock FindNearestBuffRock(Vector3 actualPosition, List<TrapBuffRock> buffRockList)
         {
-            TrapBuffRock nearestFood = null;
+            TrapBuffRock nearestBuffRock = null;
             if (buffRockList.Count > 0)
             {
                 var minDist = Mathf.Infinity;
-                foreach (var food in buffRockList)
+                foreach (var buffRock in buffRockList)
                 {
-                    if (!food.gameObject.activeSelf)
+                    if (!buffRock.gameObject.activeSelf)
                         continue;
                     // Rocks that are present but not active are skipped as goals.
-                    if (!food.isActive)
+                    if (!buffRock.isActive)
                         continue;
 
-                    var foodPos = food.GetPosition();
-                    var dist = Vector3.Distance(foodPos, actualPosition);
+                    var buffRockPos = buffRock.GetPosition();
+                    var dist = Vector3.Distance(buffRockPos, actualPosition);
                     if (dist < minDist)
                     {
-                        nearestFood = food;
+                        nearestBuffRock = buffRock;
                         minDist = dist;
                     }
                 }
             }
-            return nearestFood;
+            return nearestBuffRock;
         }
     }
 }

@@ -105,16 +105,16 @@ namespace SporeAI
 
                     // The offset moves the origin rather than the goal, so the shot direction
                     // swings by an amount that depends on distance to the goal.
-                    Vector3 target = Helper.GenerateDirectionFromPosition(
+                    Vector3 shotDirection = Helper.GenerateDirectionFromPosition(
                         (enemyController.GetPosition() + randomOffset), _ShootingGoal.GetPosition());
                     // resultDirection is computed but the shot and hand animation both use the
                     // unsmoothed target.
                     Vector3 resultDirection = Vector3.Lerp(
                         enemyController.Weapon.GetActualDirection(),
-                         target,
+                         shotDirection,
                         Time.deltaTime * 10);
-                    enemyController.HandsAnimation(target);
-                    enemyController.Weapon.Fire(target);
+                    enemyController.HandsAnimation(shotDirection);
+                    enemyController.Weapon.Fire(shotDirection);
                     _IsGenerateNewRandomOffset = true;
                 }
                 

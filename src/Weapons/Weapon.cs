@@ -121,9 +121,9 @@ namespace Weapons
         {
             // Turns the XZ direction into a Y rotation; with the +90 offset a direction of +Z
             // gives 0 degrees and +X gives 90, matching GetActualDirection.
-            float rot_z = Mathf.Atan2(direction.z, direction.x) * Mathf.Rad2Deg * -1;
+            float angleY = Mathf.Atan2(direction.z, direction.x) * Mathf.Rad2Deg * -1;
 
-            _transform.eulerAngles = new Vector3(0f, rot_z + 90, 0f);
+            _transform.eulerAngles = new Vector3(0f, angleY + 90, 0f);
         }
 
         public Vector3 GetActualDirection()

@@ -54,9 +54,7 @@ public class Abilities
 
     public string GetName(Abilities.eType ability)
     {
-        string temp = ability.ToString();
-        temp = temp.Replace("_", " ");
-        return temp;
+        return ability.ToString().Replace("_", " ");
     }
 
     public void UpdateAbilitiesStatus()

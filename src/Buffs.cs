@@ -136,7 +136,7 @@ public class Buffs
 
         if (GameInterfaceDelegates.OnBuffDeactivated != null)
         {
-            GameInterfaceDelegates.OnBuffDeactivated(this._monster, (int)buffID);
+            GameInterfaceDelegates.OnBuffDeactivated(this._monster, buffID);
         }
     }
 

@@ -434,8 +434,8 @@ public class Enemy : Monster, ISporeAIController {
                 if(nearbyEnemy != null)
                 {
                     if (nearbyEnemy is Player){
-                        Player player = (Player)(nearbyEnemy);
-                        var _playerLevel = player.GetPlayerLevel();
+                        Player player = (Player)nearbyEnemy;
+                        player.GetPlayerLevel();
                     }
 
                     if (_Handler.IdleBehaviourHandler.IsIdleBehaviour)

@@ -105,8 +105,7 @@ public class EnemyForms : MonoBehaviour
     {
         // Integer division already truncates, e.g. level 25 with 10 levels per category gives
         // category 2.
-        int monsterCategoryID = Mathf.FloorToInt(levelID / _LevelToCategory);
-        return monsterCategoryID;
+        return Mathf.FloorToInt(levelID / _LevelToCategory);
     }
 
     public ActiveMonsterSkinElement GetRandomFormPart(MonsterSkin.eSkinElement elementType ,int monsterLevel, bool onlyNotBuy = false)
@@ -147,8 +146,7 @@ public class EnemyForms : MonoBehaviour
         // candidate cells.
         if (onlyNotBuy)
         {
-            element = GetRandomNotBuySkinElement(elementType, vers);
-            return element;
+            return GetRandomNotBuySkinElement(elementType, vers);
         }
 
         // специальной функцией получаем случайный индекс

@@ -33,7 +33,7 @@ public class EnemyManager : MonoBehaviour
 
         if (player != null)
         {
-            int playerLevel = player.GetComponent<Player>().GetPlayerLevel();
+            player.GetComponent<Player>().GetPlayerLevel();
         }
 
         int countBot = GameConstants.GameMode_CountBot(GameMode.Link.GetGameMode());

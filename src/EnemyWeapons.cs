@@ -57,8 +57,7 @@ public class EnemyWeapons : MonoBehaviour
         {
             // Column is the gun type and the full row is the view ID; unlike skins the row is not
             // split into category and index.
-            WeaponType weapon = new WeaponType((WeaponsManager.eType)vers[rndCell].globalCol, vers[rndCell].globalRow);
-            return weapon;
+            return new WeaponType((WeaponsManager.eType)vers[rndCell].globalCol, vers[rndCell].globalRow);
         }
 
     }
@@ -72,7 +71,6 @@ public class EnemyWeapons : MonoBehaviour
     List<TableValue> GetAllChanceValues(int categoryID, int[,] tablePartArray)
     {
         int col = WeaponsManager.Link.Guns.Count;
-        int row = WeaponsManager.Link.Guns[0].Mesh.Length;
         // The category is passed through ValidateValue against the row count before indexing, then
         // up to three neighbouring rows are gathered as for skins.
         categoryID = Helper.Validation.ValidateValue(categoryID, tablePartArray.GetLength(0));

@@ -438,7 +438,6 @@ public class MI_StoreUI : MonoBehaviour
             return;
         }
 
-        Player player = MI_Menu.Link.Store.Player;
         MonsterSkinElement skinElement = (MonsterSkinElement)drum.dataElement[actualElement];
 
         int[] newElementParams = MI_Menu.Link.Store.GetSkinElementImpacts(skinElement);

@@ -76,7 +76,7 @@ public class Monster : WorldObjectSpawner, IDamageReason, IBehaviourObject, ISta
             return;
         }
 
-        GameObject statusBar = Instantiate(PrefabsManager.Link.StatusBar, PrefabsManager.Link.StatusBar.transform.localPosition, PrefabsManager.Link.StatusBar.transform.localRotation, gameObject.transform) as GameObject;
+        GameObject statusBar = Instantiate(PrefabsManager.Link.StatusBar, PrefabsManager.Link.StatusBar.transform.localPosition, PrefabsManager.Link.StatusBar.transform.localRotation, gameObject.transform);
         statusBar.transform.localPosition = PrefabsManager.Link.StatusBar.transform.localPosition;
         statusBar.transform.SetAsFirstSibling();
 
@@ -279,8 +279,7 @@ public class Monster : WorldObjectSpawner, IDamageReason, IBehaviourObject, ISta
     public float GetMaxHealthFromImprove()
     {
         // Max health is rounded to a whole number before being returned as float.
-        int health = Mathf.RoundToInt(RemoteSettingsMonster.Link.GetBasicMaxHealth() + ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.MaxHealth));
-        return health;
+        return Mathf.RoundToInt(RemoteSettingsMonster.Link.GetBasicMaxHealth() + ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.MaxHealth));
     }
 
     public float GetDamageFromImprove()

@@ -41,7 +41,7 @@ namespace SporeAI
 					OnDetectedEnemyInDetectionZone(monsterComponent);
 					// Sent only when a new monster joins the list, so the bot decides again only
 					// on a new arrival.
-					Delegates.Behaviour_DetectedEnemyInDetectionZone((ISporeAIController)_controller);
+					Delegates.Behaviour_DetectedEnemyInDetectionZone(_controller);
 				}
 			}
 

@@ -106,7 +106,6 @@ namespace SporeAI
             {
                 Agent.speed = Controller.GetActualSpeed() * SpeedSyncCoef;
                 Agent.SetDestination(position);
-                var direction = Helper.GenerateDirectionFromPosition(Controller.GetTransform().position, position);
                 Controller.GetMotionSystem().MoveAnimationStatus(new StandartPhysics.MoveAnimationParams(Controller.GetAnimationController(),
                     Controller.GetActualSpeed() / RemoteSettingsMonster.Link.GetBasicSpeed()));
             }

@@ -57,7 +57,7 @@ namespace SporeAI
         {
             #region new goal choose system
             var findGoals = new List<IGoalObject>();
-            var nearestFood = (Food)IdleGoalFounder.FindNearestFood(_controller.GetTransform().position, _handler.DetectionAreaHandler.DetectedFoodInArea.FoodInArea);
+            var nearestFood = IdleGoalFounder.FindNearestFood(_controller.GetTransform().position, _handler.DetectionAreaHandler.DetectedFoodInArea.FoodInArea);
             if (nearestFood != null)
             {
                 findGoals.Add(nearestFood);
@@ -71,7 +71,7 @@ namespace SporeAI
 
             if (_controller.IsBotVisitOnCemetery())
             {
-                var nearestCrossFood = (Food)IdleGoalFounder.FindNearestCemeteryFood(_controller.GetTransform().position, _handler.DetectionAreaHandler.DetectedFoodInArea.FoodInArea);
+                var nearestCrossFood = IdleGoalFounder.FindNearestCemeteryFood(_controller.GetTransform().position, _handler.DetectionAreaHandler.DetectedFoodInArea.FoodInArea);
                 if (nearestCrossFood != null)
                 {
                     findGoals.Add(nearestCrossFood);

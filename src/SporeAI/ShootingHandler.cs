@@ -107,12 +107,6 @@ namespace SporeAI
                     // swings by an amount that depends on distance to the goal.
                     Vector3 shotDirection = Helper.GenerateDirectionFromPosition(
                         (enemyController.GetPosition() + randomOffset), _ShootingGoal.GetPosition());
-                    // resultDirection is computed but the shot and hand animation both use the
-                    // unsmoothed target.
-                    Vector3 resultDirection = Vector3.Lerp(
-                        enemyController.Weapon.GetActualDirection(),
-                         shotDirection,
-                        Time.deltaTime * 10);
                     enemyController.HandsAnimation(shotDirection);
                     enemyController.Weapon.Fire(shotDirection);
                     _IsGenerateNewRandomOffset = true;

@@ -77,7 +77,7 @@ namespace Weapons
             if (BulletsTrail != null)
                 Destroy(BulletsTrail.gameObject);
 
-            GameObject particleObj = Instantiate(WeaponsManager.Link.Guns[(int)_Type].Particles, Vector3.zero, new Quaternion(0, 0, 0, 0), _transform) as GameObject;
+            GameObject particleObj = Instantiate(WeaponsManager.Link.Guns[(int)_Type].Particles, Vector3.zero, new Quaternion(0, 0, 0, 0), _transform);
             particleObj.transform.localPosition = WeaponsManager.Link.Guns[(int)_Type].Particles.transform.position;
 
             BulletsTrail = particleObj.GetComponent<ParticleSystem>();
@@ -128,11 +128,7 @@ namespace Weapons
 
         public Vector3 GetActualDirection()
         {
-            Vector3 direction = Vector3.zero;
-
-            direction = new Vector3(Mathf.Sin(Mathf.Deg2Rad * _transform.eulerAngles.y), 0, Mathf.Cos(Mathf.Deg2Rad * _transform.eulerAngles.y));
-
-            return direction;
+            return new Vector3(Mathf.Sin(Mathf.Deg2Rad * _transform.eulerAngles.y), 0, Mathf.Cos(Mathf.Deg2Rad * _transform.eulerAngles.y));
         }
 
         public void OnHit(GameObject hittedObject)
@@ -255,14 +251,10 @@ namespace Weapons
             else
                 return -1;
 
-            float value = 0;
-
             float actBuffValue = player.ImproveParam.GetImproveValue((ImproveParams.ImproveParamTypes)type);
             float basicValue = player.ImproveParam.GetBasicValueForImprove((ImproveParams.ImproveParamTypes)type);
 
-            value = actBuffValue + basicValue;
-
-            return value;
+            return actBuffValue + basicValue;
         }
 
         public WeaponsManager.eType GetWeaponType()

@@ -212,11 +212,11 @@ public class Enemy : Monster, ISporeAIController {
             if (preventInfinilLoop > 50) howMuchPoints = 0;
             preventInfinilLoop++;
 
-            // Index 0 is damage and 1 is max health; every other index goes to speed.
+            // Any index other than damage and max health goes to speed.
             int randParam = Random.Range(0, EnumUtil.GetCountEnumElements<ImproveParams.ImproveParamTypes>());
-            if (randParam == 0) {
+            if (randParam == (int)ImproveParams.ImproveParamTypes.Damage) {
                 ImproveParam.SetImproveParam(ImproveParams.ImproveParamTypes.Damage, ImproveParam.GetImproveParam(ImproveParams.ImproveParamTypes.Damage) + 1);
-            } else if (randParam == 1) {
+            } else if (randParam == (int)ImproveParams.ImproveParamTypes.MaxHealth) {
                 ImproveParam.SetImproveParam(ImproveParams.ImproveParamTypes.MaxHealth, ImproveParam.GetImproveParam(ImproveParams.ImproveParamTypes.MaxHealth) + 1);
             } else {
                 ImproveParam.SetImproveParam(ImproveParams.ImproveParamTypes.Speed, ImproveParam.GetImproveParam(ImproveParams.ImproveParamTypes.Speed) + 1);

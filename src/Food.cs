@@ -60,10 +60,10 @@ public class Food : WorldObjectSpawner, IGoalObject
         {
             Player player = col.GetComponent<Player>();
 
-            // Buff 1 gives x2 and Double_DNA gives x2; with both active the result is 2 + 2 = 4,
+            // MulDNA gives x2 and Double_DNA gives x2; with both active the result is 2 + 2 = 4,
             // not 2 * 2.
             int multiplier = 1;
-            if (player.Buffs.IsBuffActive(1))
+            if (player.Buffs.IsBuffActive(Buffs.BuffsTypes.MulDNA))
             {
                 multiplier = 2;
             }

@@ -94,7 +94,7 @@ public class MI_StoreCurrencyExchange : MonoBehaviour
             }
             else
             {
-                MI_Menu.Link.Store.ShowNoEnoughMenu(getCostExch((int)eExchCurr.LvlToDNA, PlayerPrefs.GetInt("Exchange_Point")), 1);
+                MI_Menu.Link.Store.ShowNoEnoughMenu(getCostExch((int)eExchCurr.LvlToDNA, PlayerPrefs.GetInt("Exchange_Point")), (int)Currency.eCurrency.LVL);
                 return;
             }
         }
@@ -110,7 +110,7 @@ public class MI_StoreCurrencyExchange : MonoBehaviour
             {
                 // Marks the shortfall for the not-enough menu before it opens.
                 PlayerPrefs.SetInt("Shop_BuyType", 3);
-                MI_Menu.Link.Store.ShowNoEnoughMenu(getCostExch((int)eExchCurr.DNAToLvl, PlayerPrefs.GetInt("Exchange_Point")), 0);
+                MI_Menu.Link.Store.ShowNoEnoughMenu(getCostExch((int)eExchCurr.DNAToLvl, PlayerPrefs.GetInt("Exchange_Point")), (int)Currency.eCurrency.DNA);
                 return;
             }
         }
@@ -138,14 +138,14 @@ public class MI_StoreCurrencyExchange : MonoBehaviour
     {
         string currencyIcon = "";
 
-        if ((PlayerPrefs.GetInt("Exchange_Type") - 1) == 0) currencyIcon = "LVLIcon"; else currencyIcon = "DNAIcon";
+        if (PlayerPrefs.GetInt("Exchange_Type") == (int)eExchCurr.LvlToDNA) currencyIcon = "LVLIcon"; else currencyIcon = "DNAIcon";
         txtCosts.text = "It costs: " + getCostExch(PlayerPrefs.GetInt("Exchange_Type"), PlayerPrefs.GetInt("Exchange_Point")) + " <sprite name=" + currencyIcon + ">";
-        if (PlayerPrefs.GetInt("Exchange_Type") == 1)
+        if (PlayerPrefs.GetInt("Exchange_Type") == (int)eExchCurr.LvlToDNA)
         {
             TxtCount[0].text = "" + PlayerPrefs.GetInt("Exchange_Point");
             ObjInActive[1].SetActive(true);
         }
-        else if (PlayerPrefs.GetInt("Exchange_Type") == 2)
+        else if (PlayerPrefs.GetInt("Exchange_Type") == (int)eExchCurr.DNAToLvl)
         {
             TxtCount[1].text = "" + PlayerPrefs.GetInt("Exchange_Point");
             ObjInActive[0].SetActive(true);

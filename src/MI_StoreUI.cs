@@ -120,13 +120,12 @@ public class MI_StoreUI : MonoBehaviour
     /// </summary>
     internal void FillDrums(MI_MenuStore.eDrumTab tab)
     {
-        // Tab 0 is the skin tab, whose panel comes from the current sub-skin tab rather than
-        // PanelDrums.
-        if ((int)tab == 0 || tab == MI_MenuStore.eDrumTab.Misc)
+        // The skin tab's panel comes from the current sub-skin tab rather than PanelDrums.
+        if (tab == MI_MenuStore.eDrumTab.Skin || tab == MI_MenuStore.eDrumTab.Misc)
         {
             int elementType;
             PanelDrums currentPanel;
-            if ((int)tab == 0)
+            if (tab == MI_MenuStore.eDrumTab.Skin)
             {
                 currentPanel = AllSkinElementsPanels[(int)MI_Menu.Link.Store.ActualSubSkinTab];
                 elementType = (int)MI_Menu.Link.Store.ActualSubSkinTab;
@@ -201,7 +200,7 @@ public class MI_StoreUI : MonoBehaviour
 
         PanelDrums currentPanel;
 
-        if ((int)tab == 0)
+        if (tab == MI_MenuStore.eDrumTab.Skin)
         {
             currentPanel = AllSkinElementsPanels[(int)MI_Menu.Link.Store.ActualSubSkinTab];
         }
@@ -282,7 +281,7 @@ public class MI_StoreUI : MonoBehaviour
     {
         // The skin tab's drums are those of the sub-skin panel, as in FillDrums.
         PanelDrums currentPanel;
-        if ((int)MI_Menu.Link.Store.ActualDrumTab == 0)
+        if (MI_Menu.Link.Store.ActualDrumTab == MI_MenuStore.eDrumTab.Skin)
         {
             currentPanel = AllSkinElementsPanels[(int)MI_Menu.Link.Store.ActualSubSkinTab];
         }
@@ -352,8 +351,8 @@ public class MI_StoreUI : MonoBehaviour
                     return;
             }
 
-            // Index 4 is weapon damage and gets the weapon's base damage added.
-            newElementParams[4] += (int)paramsOfWeaponFromStore.Damage;
+            // Weapon damage gets the weapon's base damage added.
+            newElementParams[(int)MonsterSkin.ImpactParams.WeaponDamage] += (int)paramsOfWeaponFromStore.Damage;
         }
         else if (drum.dataElement[actualElement] is Weapons.WeaponType)
         {
@@ -367,7 +366,7 @@ public class MI_StoreUI : MonoBehaviour
                 newElementParams[i] += player.Weapon.GetImpactParam((MonsterSkin.ImpactParams)i, (int)weaponFromStore.Type, weaponFromStore.ViewID);
             }
 
-            newElementParams[4] += (int)paramsOfWeaponFromStore.Damage;
+            newElementParams[(int)MonsterSkin.ImpactParams.WeaponDamage] += (int)paramsOfWeaponFromStore.Damage;
         }
 
         UpdateTextSkinAndWeaponsParamsImpact(drum.dataElement[actualElement], newElementParams);
@@ -385,27 +384,27 @@ public class MI_StoreUI : MonoBehaviour
 
         //---------------------------------SET TEXT PARAM IMPACT ELEMENT-----------------------////
         //Set Health param
-        skinParam = player.Skin.GetActualTotalValue(1);
-        // Each stat compares the current total with base plus the improvement from the new impact
-        // value; indexes 1, 0 and 2 are health, damage and speed.
-        newElementParam = player.ImproveParam.GetBasicValueForImprove(ImproveParams.ImproveParamTypes.MaxHealth) + player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.MaxHealth, newElementParams[1], 0);
+        skinParam = player.Skin.GetActualTotalValue((int)ImproveParams.ImproveParamTypes.MaxHealth);
+        // Each stat compares the current total with base plus the improvement from the new
+        // impact value.
+        newElementParam = player.ImproveParam.GetBasicValueForImprove(ImproveParams.ImproveParamTypes.MaxHealth) + player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.MaxHealth, newElementParams[(int)MonsterSkin.ImpactParams.MaxHealth], 0);
         diffElementParam = newElementParam - skinParam;
 
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[1], diffElementParam);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.MaxHealth], diffElementParam);
 
         //Set damage param
-        skinParam = player.Skin.GetActualTotalValue(0);
-        newElementParam = player.ImproveParam.GetBasicValueForImprove(ImproveParams.ImproveParamTypes.Damage) + player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.Damage, newElementParams[0], 0);
+        skinParam = player.Skin.GetActualTotalValue((int)ImproveParams.ImproveParamTypes.Damage);
+        newElementParam = player.ImproveParam.GetBasicValueForImprove(ImproveParams.ImproveParamTypes.Damage) + player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.Damage, newElementParams[(int)MonsterSkin.ImpactParams.Damage], 0);
         diffElementParam = newElementParam - skinParam;
 
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[0], diffElementParam);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.Damage], diffElementParam);
 
         //Set speed param
-        skinParam = player.Skin.GetActualTotalValue(2);
-        newElementParam = player.ImproveParam.GetBasicValueForImprove(ImproveParams.ImproveParamTypes.Speed) + player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.Speed, newElementParams[2], 0);
+        skinParam = player.Skin.GetActualTotalValue((int)ImproveParams.ImproveParamTypes.Speed);
+        newElementParam = player.ImproveParam.GetBasicValueForImprove(ImproveParams.ImproveParamTypes.Speed) + player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.Speed, newElementParams[(int)MonsterSkin.ImpactParams.Speed], 0);
         diffElementParam = newElementParam - skinParam;
 
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[2], diffElementParam);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.Speed], diffElementParam);
 
         float original = Weapons.WeaponsManager.Link.Guns[(int)player.WeaponData.GetSelectedWeapon().Type].Params[player.WeaponData.GetSelectedWeapon().ViewID].Damage;
         float newWeapon = original;
@@ -420,10 +419,10 @@ public class MI_StoreUI : MonoBehaviour
 
         // The current side uses -999 as its impact argument.
         skinParam = original + player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.WeaponDamage, -999, 0);
-        newElementParam = newWeapon + player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.WeaponDamage, newElementParams[4], 0);
+        newElementParam = newWeapon + player.ImproveParam.GetImproveValue(ImproveParams.ImproveParamTypes.WeaponDamage, newElementParams[(int)MonsterSkin.ImpactParams.WeaponDamage], 0);
         diffElementParam = newElementParam - skinParam;
 
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[4], diffElementParam);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.WeaponDamage], diffElementParam);
     }
 
     /// <summary>
@@ -450,14 +449,14 @@ public class MI_StoreUI : MonoBehaviour
 
         float partDiff;
 
-        partDiff = MI_Menu.Link.Store.GetSkinElementDifferenceParams(ImproveParams.ImproveParamTypes.MaxHealth, newElementParams[1]);
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[1], partDiff);
+        partDiff = MI_Menu.Link.Store.GetSkinElementDifferenceParams(ImproveParams.ImproveParamTypes.MaxHealth, newElementParams[(int)MonsterSkin.ImpactParams.MaxHealth]);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.MaxHealth], partDiff);
 
-        partDiff = MI_Menu.Link.Store.GetSkinElementDifferenceParams(ImproveParams.ImproveParamTypes.Damage, newElementParams[0]);
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[0], partDiff);
+        partDiff = MI_Menu.Link.Store.GetSkinElementDifferenceParams(ImproveParams.ImproveParamTypes.Damage, newElementParams[(int)MonsterSkin.ImpactParams.Damage]);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.Damage], partDiff);
 
-        partDiff = MI_Menu.Link.Store.GetSkinElementDifferenceParams(ImproveParams.ImproveParamTypes.Speed, newElementParams[2]);
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[2], partDiff);
+        partDiff = MI_Menu.Link.Store.GetSkinElementDifferenceParams(ImproveParams.ImproveParamTypes.Speed, newElementParams[(int)MonsterSkin.ImpactParams.Speed]);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.Speed], partDiff);
     }
 
     /// <summary>
@@ -465,10 +464,10 @@ public class MI_StoreUI : MonoBehaviour
     /// </summary>
     internal void ResetSkinParamsImpactText()
     {
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[1], 0);  //Hp
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[0], 0);  //Dmg
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[2], 0);  //Spd
-        FormatSkinParamsImpactText(ref txtSkinParamsImpact[4], 0);  //WeaponDmg
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.MaxHealth], 0);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.Damage], 0);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.Speed], 0);
+        FormatSkinParamsImpactText(ref txtSkinParamsImpact[(int)ImproveParams.ImproveParamTypes.WeaponDamage], 0);
     }
 
     /// <summary>

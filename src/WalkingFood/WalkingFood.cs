@@ -171,10 +171,10 @@ namespace WalkingFood
 
                     player.AddHealth(RewardHP);
 
-                    // Multiplier: 1 by default, 2 with buff 1 or the Double DNA ability alone, 4
-                    // with both. Example: RewardDNA 5 with both gives 20.
+                    // Multiplier: 1 by default, 2 with the MulDNA buff or the Double DNA ability
+                    // alone, 4 with both. Example: RewardDNA 5 with both gives 20.
                     int bonusCoef = 1;
-                    if (player.Buffs.IsBuffActive(1))
+                    if (player.Buffs.IsBuffActive(Buffs.BuffsTypes.MulDNA))
                         bonusCoef = 2;
                     if (player.Abilities.IsNowUsedAbility(Abilities.eType.Double_DNA))
                         if (bonusCoef > 1)

@@ -4,7 +4,7 @@ using CnControls;
 using Xunit;
 
 /// <summary>
-/// Issue 3: a round starts from the menu, the sticks move, aim and shoot, and the round ends.
+/// A round starts from the menu, the sticks move, aim and shoot, and the round ends.
 /// </summary>
 public class RoundTests
 {

@@ -13,7 +13,7 @@ using SporeAI;
 /// </summary>
 public class BotTests
 {
-    static SporeAI.Handler H(Enemy e) => e.GetComponent<SporeAI.Handler>();
+    static SporeAI.Handler AIHandler(Enemy e) => e.GetComponent<SporeAI.Handler>();
 
     static T Field<T>(object o, string name) =>
         (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
@@ -76,10 +76,10 @@ public class BotTests
             Steps(0.3f);
             player.transform.position = bot.transform.position + new Vector3(6, 0, 0);
             Steps(0.3f);
-            attacks = H(bot).FollowHandler.IsAlreadyFollow(player);
+            attacks = AIHandler(bot).FollowHandler.IsAlreadyFollow(player);
         }
         Assert.True(attacks);
-        Assert.False(H(bot).IdleBehaviourHandler.IsIdleBehaviour);
+        Assert.False(AIHandler(bot).IdleBehaviourHandler.IsIdleBehaviour);
 
         float before = Flat(bot.transform.position, player.transform.position);
         Steps(0.5f);
@@ -87,8 +87,8 @@ public class BotTests
 
         player.transform.position = bot.transform.position + new Vector3(40, 0, 0);
         Steps(0.3f);
-        Assert.False(H(bot).FollowHandler.IsAlreadyFollow());
-        Assert.True(H(bot).IdleBehaviourHandler.IsIdleBehaviour);
+        Assert.False(AIHandler(bot).FollowHandler.IsAlreadyFollow());
+        Assert.True(AIHandler(bot).IdleBehaviourHandler.IsIdleBehaviour);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -158,7 +158,7 @@ public class BotTests
                 if (e.EnemyIndexNumber < higher) Assert.InRange(e.Level, 11, 14);
                 else Assert.InRange(e.Level, 1, 10);
                 Assert.Equal(e.Level - 1, e.ImproveParam.ImproveParam.Values.Sum());
-                Assert.True(H(e).IdleBehaviourHandler.IsIdleBehaviour);
+                Assert.True(AIHandler(e).IdleBehaviourHandler.IsIdleBehaviour);
                 Assert.True(Flat(e.transform.position, s.Player.transform.position) >= GameConstants.DistanceEnemySpawnRegardingPlayer);
             }
         }
@@ -195,7 +195,7 @@ public class BotTests
         Enemy bot = s.Enemies[0], other = s.Enemies[1];
         bot.Level = 5;
         other.Level = stronger ? 9 : 8; // stronger from 1.2 * 5 + 3
-        List<Monster> zone = H(bot).DetectionAreaHandler.DetectedEnemyInArea.EnemiesInDetectedZone;
+        List<Monster> zone = AIHandler(bot).DetectionAreaHandler.DetectedEnemyInArea.EnemiesInDetectedZone;
         zone.Clear();
         zone.Add(other);
 
@@ -204,9 +204,9 @@ public class BotTests
         {
             SporeAI.Delegates.ChangeBotBehaviour(bot, state, state == Handler.BehaviourType.Idle ? null : other);
             bot.DecideAboutBehaviour(bot);
-            if (H(bot).RunAwayHandler.IsRunAway()) runs++;
-            else if (H(bot).FollowHandler.IsAlreadyFollow(other)) attacks++;
-            else if (H(bot).IdleBehaviourHandler.IsIdleBehaviour) ignores++;
+            if (AIHandler(bot).RunAwayHandler.IsRunAway()) runs++;
+            else if (AIHandler(bot).FollowHandler.IsAlreadyFollow(other)) attacks++;
+            else if (AIHandler(bot).IdleBehaviourHandler.IsIdleBehaviour) ignores++;
         }
         Assert.InRange(runs / (double)n, run - 0.02, run + 0.02);
         Assert.InRange(attacks / (double)n, attack - 0.02, attack + 0.02);
@@ -224,12 +224,12 @@ public class BotTests
         s.Player.transform.position = new Vector3(40, 0, 5);
 
         SporeAI.Delegates.ChangeBotBehaviour(bot, Handler.BehaviourType.RunAway, s.Player);
-        H(bot).RunAwayHandler.Update();
-        Assert.Equal(new Vector3(49, 0, 5), H(bot).Agent.destination);
+        AIHandler(bot).RunAwayHandler.Update();
+        Assert.Equal(new Vector3(49, 0, 5), AIHandler(bot).Agent.destination);
 
-        H(bot).DetectionAreaHandler.ReceiveDetectedObjects(new List<DetectedObject> { new DetectedObject { gameObject = eastBorder, distance = 5 } });
-        H(bot).RunAwayHandler.Update();
-        Vector3 way = Field<Vector3>(H(bot).RunAwayHandler, "_destination") - bot.transform.position;
+        AIHandler(bot).DetectionAreaHandler.ReceiveDetectedObjects(new List<DetectedObject> { new DetectedObject { gameObject = eastBorder, distance = 5 } });
+        AIHandler(bot).RunAwayHandler.Update();
+        Vector3 way = Field<Vector3>(AIHandler(bot).RunAwayHandler, "_destination") - bot.transform.position;
         Assert.InRange(Mathf.Atan2(way.z, way.x) * Mathf.Rad2Deg, 44.9f, 89f);
     }
 
@@ -238,7 +238,7 @@ public class BotTests
     {
         Scene s = SceneBuilder.Build();
         Enemy bot = Alone(s);
-        List<Food> seen = H(bot).DetectionAreaHandler.DetectedFoodInArea.FoodInArea;
+        List<Food> seen = AIHandler(bot).DetectionAreaHandler.DetectedFoodInArea.FoodInArea;
         Food food = s.Food.First(f => f.FoodType == FoodManager.fType.Standart && f.gameObject.activeSelf);
         food.transform.position = bot.transform.position + new Vector3(6, 0, 0);
 
@@ -256,7 +256,7 @@ public class BotTests
         Scene s = SceneBuilder.Build();
         Enemy bot = Alone(s);
         bot.transform.position = s.Player.transform.position + new Vector3(5, 0, 0);
-        H(bot).Agent.isStopped = true;
+        AIHandler(bot).Agent.isStopped = true;
         bot.Weapon.Params = new Weapons.WeaponParams { ShootFrequency = 0 };
 
         var early = new List<Vector3>(); var middle = new List<Vector3>(); var late = new List<Vector3>();
@@ -265,8 +265,8 @@ public class BotTests
             int shots = Shots(bot);
             Engine.Step();
             if (Shots(bot) == shots) continue;
-            float countdown = Field<float>(H(bot).ShootingHandler, "startShootingTime");
-            Vector3 offset = Field<Vector3>(H(bot).ShootingHandler, "randomOffset");
+            float countdown = Field<float>(AIHandler(bot).ShootingHandler, "startShootingTime");
+            Vector3 offset = Field<Vector3>(AIHandler(bot).ShootingHandler, "randomOffset");
             (countdown > 2 ? early : countdown > 0 ? middle : late).Add(offset);
         }
         float Spread(List<Vector3> l) => l.Max(o => Math.Max(Math.Abs(o.x), Math.Abs(o.z)));
@@ -284,7 +284,7 @@ public class BotTests
     {
         Scene s = SceneBuilder.Build();
         Enemy bot = s.Enemies[0];
-        DetectionAreaHandler d = H(bot).DetectionAreaHandler;
+        DetectionAreaHandler d = AIHandler(bot).DetectionAreaHandler;
         Vector3 p = bot.transform.position;
         Food food = s.Food.First(f => f.FoodType == FoodManager.fType.Standart && f.gameObject.activeSelf);
         Food cemetery = s.Food.First(f => f.FoodType == FoodManager.fType.Cemetery);
@@ -303,8 +303,8 @@ public class BotTests
         bot.Health = health * bot.MaxHealth;
 
         SporeAI.Delegates.ChangeBotBehaviour(bot, Handler.BehaviourType.Idle, null);
-        H(bot).IdleBehaviourHandler.ResetGoal();
-        H(bot).IdleBehaviourHandler.Update();
+        AIHandler(bot).IdleBehaviourHandler.ResetGoal();
+        AIHandler(bot).IdleBehaviourHandler.Update();
 
         if (expected == "cemetery")
         {
@@ -312,21 +312,21 @@ public class BotTests
             int n = 2000, visits = 0;
             for (int i = 0; i < n; i++)
             {
-                H(bot).IdleBehaviourHandler.ResetGoal();
-                H(bot).IdleBehaviourHandler.Update();
-                if (H(bot).Agent.destination == cemetery.transform.position) visits++;
-                else Assert.Equal(food.transform.position, H(bot).Agent.destination);
+                AIHandler(bot).IdleBehaviourHandler.ResetGoal();
+                AIHandler(bot).IdleBehaviourHandler.Update();
+                if (AIHandler(bot).Agent.destination == cemetery.transform.position) visits++;
+                else Assert.Equal(food.transform.position, AIHandler(bot).Agent.destination);
             }
             Assert.InRange(visits / (double)n, 0.68, 0.74);
             return;
         }
         if (expected == "walking")
         {
-            Assert.True(H(bot).FollowHandler.IsAlreadyFollow(s.Slider));
+            Assert.True(AIHandler(bot).FollowHandler.IsAlreadyFollow(s.Slider));
             return;
         }
         Vector3 goal = expected == "cemetery" ? cemetery.transform.position : expected == "food" ? food.transform.position : s.BuffRock.transform.position;
-        Assert.Equal(goal, H(bot).Agent.destination);
+        Assert.Equal(goal, AIHandler(bot).Agent.destination);
     }
 
     [Theory]
@@ -341,6 +341,6 @@ public class BotTests
         s.GameMode.SetGameMode(GameMode.eGameMode.Survive);
         GameManager.Link.StartGame();
         Engine.Step();
-        Assert.All(s.Enemies, e => Assert.Equal(expected, H(e).ShootingHandler.DecreaseAccuracyTime, 3));
+        Assert.All(s.Enemies, e => Assert.Equal(expected, AIHandler(e).ShootingHandler.DecreaseAccuracyTime, 3));
     }
 }
